@@ -1,0 +1,9 @@
+/*
+ * An empty MonoBehaviour with no fields or methods, so it adds no behaviour.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UnityAutoTuneManager : MonoBehaviour
+{
+}
