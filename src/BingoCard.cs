@@ -33,6 +33,7 @@ public class BingoCard
         hardShopBunnies.Add(BunniesManager.BunnyId.ASTROBUNNY);
     }
     
+    public const int NUM_TILES = 9;
     private BingoTile[] tiles;
     private BingoDifficulty difficulty;
 

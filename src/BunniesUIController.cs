@@ -412,7 +412,7 @@ public class BunniesUIController : MonoBehaviour, IUIController
 
         didComeFromBingo = false;
         
-        UIManager.Instance.ShowGameOverUI(GameManager.Instance.isNewHighscore, hideBunniesScreen : false);
+        UIManager.Instance.ShowGameOverUI(GameManager.Instance.isNewHighscore, hideOtherImmediately : false);
     }
     
     /// <summary>

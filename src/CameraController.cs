@@ -223,9 +223,9 @@ public class CameraController : MonoBehaviour
 		MotionState = CameraMotionState.PANNING;
 	}
 
-	public void PanToPlatform(GameObject flatPlatform, Vector3 bunnyPositionOnPlatform, float speedMultiplier = 1f, bool forceHorizontalCenteringOnBunny=false,bool maintainY=false)
+	public void PanToPlatform(GameObject flatPlatform, Vector3 bunnyPositionOnPlatform, float speedMultiplier = 1f, bool forceHorizontalCenteringOnBunny=false,bool maintainY=false,bool revived=false,bool followHeight=false)
 	{
-		PanTarget = CalculatePanTarget (flatPlatform, bunnyPositionOnPlatform, forceHorizontalCenteringOnBunny,maintainY: maintainY);
+		PanTarget = CalculatePanTarget (flatPlatform, bunnyPositionOnPlatform, forceHorizontalCenteringOnBunny || revived,maintainY: maintainY && !followHeight);
 		MotionState = CameraMotionState.PANNING;
 		panSpeedMultiplier = speedMultiplier;
 	}

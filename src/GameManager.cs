@@ -6,7 +6,7 @@ using GameAnalyticsSDK;
 
 public class GameManager : MonoBehaviour
 {
-	public static int TRIAL_BUNNY_POPUP_FREQUENCY;
+	public static int TRIAL_BUNNY_POPUP_FREQUENCY = 3;
 
 	[Header("References")]
 	public CameraController camera;

@@ -149,6 +149,7 @@ public class GameOverUIController : MonoBehaviour, IUIController
 
 
 			// Ensure correct text is enabled
+			UIManager.Instance.bunniesUI.trialBunny = this;
 			UIManager.Instance.bunniesUI.OnTrialBunny();
 			tryTrialBunnyText.gameObject.SetActive(true);
 			buyTrialBunnyText.gameObject.SetActive(false);

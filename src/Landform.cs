@@ -17,6 +17,7 @@ using UnityEngine;
 /// </summary>
 public abstract class Landform
 {
+    public enum PlatformCorner { UpperLeft, UpperRight, LowerLeft, LowerRight }
     // Fundamentals
     public static readonly float DEFAULT_PLATFORM_LENGTH;
     public static readonly float DEFAULT_PLATFORM_WIDTH;

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using PlatformCorner = Landform.PlatformCorner;
 
 public class PeakSkin : MonoBehaviour
 {

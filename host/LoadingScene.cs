@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The loading scene: the publisher settings and the branding title, then the main scene.
+public static class LoadingScene
+{
+	public static void Build()
+	{
+		new GameObject(nameof(PublisherManager)).AddComponent<PublisherManager>();
+		var canvas = new GameObject("Canvas", typeof(RectTransform));
+		var go = new GameObject(nameof(LoadingScreenManager), typeof(RectTransform));
+		go.transform.SetParent(canvas.transform, false);
+		var l = go.AddComponent<LoadingScreenManager>();
+		l.screenTime = 3;
+		l.nextScreen = "Main";
+		l.Title_FatBunny = Title(go, nameof(l.Title_FatBunny));
+		l.Title_KawaiiBunny = Title(go, nameof(l.Title_KawaiiBunny));
+	}
+
+	static GameObject Title(GameObject parent, string name)
+	{
+		var t = new GameObject(name, typeof(RectTransform));
+		t.transform.SetParent(parent.transform, false);
+		var text = new GameObject("Text", typeof(RectTransform));
+		text.transform.SetParent(t.transform, false);
+		text.AddComponent<Text>().text = name.Substring(name.IndexOf('_') + 1);
+		return t;
+	}
+}

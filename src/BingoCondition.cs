@@ -1,0 +1,9 @@
+public enum BingoCondition
+{
+    Buy,
+    Carrots,
+    Hops,
+    Mountain,
+    Points,
+    Score
+}

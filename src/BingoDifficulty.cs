@@ -1,0 +1,6 @@
+public enum BingoDifficulty
+{
+    Easy,
+    Medium,
+    Hard
+}

@@ -1,0 +1,6 @@
+public enum CameraBunnyOffset {
+    Uphill,
+    Downhill,
+    Waterfall,
+    None
+}

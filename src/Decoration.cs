@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class Decoration : MonoBehaviour {
+    public GameObject decorationOutline;
+}

@@ -1,0 +1,1 @@
+public enum LocalizableElementType { Text, Image }

@@ -1,0 +1,11 @@
+public enum ThemeId {
+    Default,
+    Easter,
+    Frosty,
+    Ruski,
+    Viking,
+    Matryoshka,
+    Disco,
+    Idol,
+    MoneyGod
+}

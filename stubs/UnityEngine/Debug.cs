@@ -1,0 +1,14 @@
+// Stand-in for Unity's UnityEngine.Debug (engine not available here): the log goes to standard error; this player is a development build.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static bool isDebugBuild => true;
+		public static void Log(object message) => Console.Error.WriteLine(message);
+		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
+		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
+		public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
+	}
+}
