@@ -69,8 +69,8 @@ public static class GameHost
 		Engine.SceneRoots().ToList().SelectMany(r => r.GetComponentsInChildren(t, true));
 
 	static Type FindType(string name) =>
-		AppDomain.CurrentDomain.GetAssemblies().Select(x => x.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t)))
-			.FirstOrDefault(t => t != null) ?? throw new Exception("no type " + name);
+		new[] { typeof(GameManager).Assembly, typeof(Component).Assembly }.SelectMany(x => x.GetTypes())
+			.FirstOrDefault(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && typeof(Component).IsAssignableFrom(t)) ?? throw new Exception("no type " + name);
 
 	static void Click(string target, string[] args)
 	{
@@ -79,7 +79,7 @@ public static class GameHost
 		string name = target.Substring(dot + 1);
 		var comps = All(type).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToList();
 		MethodInfo M() => type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-			.Where(x => x.Name == name && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
+			.Where(x => x.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
 			.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
 		var m = M();
 		var comp = comps.FirstOrDefault() ?? throw new Exception("no " + type.Name + " in the scene");
@@ -124,8 +124,12 @@ public static class GameHost
 	static void Walk(Transform t, string section, bool ui, StringBuilder sb)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
-		if (t.GetComponents<MonoBehaviour>().Any(c => c is IUIController || (!ui && c is LoadingScreenManager)))
+		if (t.GetComponents<MonoBehaviour>().Any(c => c is IUIController || c is TimerUIController || (!ui && c is LoadingScreenManager)))
+		{
+			// a screen whose Hide clip has started is sliding (or has slid) off the screen
+			if (t.GetComponent<Animator>()?.GetBool("Hide") == true) return;
 			sb.Append('[').Append(section = t.name).Append("]\n");
+		}
 		var text = t.GetComponent<Text>();
 		if (section != null && text != null && text.enabled && !string.IsNullOrWhiteSpace(text.text))
 			sb.Append("  ").Append(text.text.Replace("\n", " ").Trim()).Append('\n');

@@ -14,7 +14,8 @@ public static partial class MainScene
 	static Bunny Bunny(Id id) => bunnies[id];
 
 	// The roster: lists as BunniesManager and BingoCard hold them, premium numbers as MonetizationManager sells them.
-	internal static class Roster
+	// A bunny is in the scene when it has a card: premium bunnies without a product number are left out.
+	public static class Roster
 	{
 		public static readonly Id[] Shop = { Id.SPOOKYBUNNY, Id.POOBUNNY, Id.SHINYBUNNY, Id.RETROBUNNY, Id.GHOSTBUNNY, Id.SENIORBUNNY, Id.UNICORNBUNNY,
 			Id.PIRATEBUNNY, Id.FROSTYBUNNY, Id.CAVEBUNNY, Id.PRINCESSBUNNY, Id.BOSSBUNNY, Id.GLADIATORBUNNY, Id.ASTROBUNNY, Id.SIRBUNNY };
@@ -69,7 +70,7 @@ public static partial class MainScene
 		bunnies.Clear();
 		var names = Enum.GetNames(typeof(LocalizableElementId));
 		var themes = Enum.GetNames(typeof(ThemeId));
-		foreach (Id id in Enum.GetValues(typeof(Id)))
+		foreach (var id in new[] { Id.FATBUNNY }.Concat(Roster.Premium.Keys).Concat(Roster.Shop).Concat(Roster.Mountain).Concat(Roster.Bingo))
 		{
 			var g = Obj(id.ToString(), player.transform);
 			var b = g.AddComponent<Bunny>();
@@ -139,5 +140,7 @@ public static partial class MainScene
 		c.mountainUnlockedAt = mountain;
 		c.bunnySprite = Obj("Sprite", g.transform, true).AddComponent<Image>();
 		c.bunnySprite.sprite = Bunny(id).sprite;
+		c.priceTag = Obj("PriceTag", g.transform, true);
+		c.priceText = Obj("PriceText", c.priceTag.transform, true).AddComponent<Text>();
 	}
 }

@@ -111,8 +111,8 @@ public static class UIScene
 		HowToPlay();
 		var tm = C<TimerUIController>("TimerUI", root, false);
 		um.timerUI = tm;
-		tm.trialTimerBox = Go("TrialTimerBox", tm.transform);
-		var t = tm.trialTimerBox.transform;
+		tm.trialTimerBox = tm.gameObject;
+		var t = tm.transform;
 		tm.timerText = T("TimerText", t);
 		tm.carrotIcon = Go("CarrotIcon", t);
 		tm.carrotPriceText = T("CarrotPriceText", t);
@@ -170,7 +170,9 @@ public static class UIScene
 		gift.readyIcon = A(Go("ReadyIcon", gift.transform));
 		gift.disabledIcon = Go("DisabledIcon", gift.transform);
 		gift.timer = Go("Timer", gift.transform);
+		L(gift.timer.transform, E.ComeBackIn);
 		gift.timerText = T("TimerText", gift.timer.transform);
+		pc.SetAsLastSibling();
 	}
 
 	static void Bunnies()
@@ -188,9 +190,11 @@ public static class UIScene
 		b.tabs_Enabled = tabs.Select((id, i) => R("TabOn" + i, t, i == 0)).ToArray();
 		var p = b.panels = tabs.Select((id, i) => R(id + "Panel", t, i == 0)).ToArray();
 		p[3].gameObject.AddComponent<ScrollRect>();
-		b.epicBunniesParent = L(p[0], E.EpicBunnies).transform;
-		b.rareBunniesParent = L(p[0], E.RareBunnies).transform;
-		b.commonBunniesParent = L(p[0], E.CommonBunnies).transform;
+		// The shop cards stay active on every tab: the gachapon draws from them, the game over prices the trial bunny.
+		var shop = Go("ShopBunnies", t).transform;
+		b.epicBunniesParent = L(shop, E.EpicBunnies).transform;
+		b.rareBunniesParent = L(shop, E.RareBunnies).transform;
+		b.commonBunniesParent = L(shop, E.CommonBunnies).transform;
 		b.mountainBunniesParent = L(p[2], E.MountainSeparator).transform;
 		b.bingoBunniesParent = L(p[3], E.BingoSeparator).transform;
 		b.BunnyRarities = new[] { (Rar.COMMON, 60), (Rar.RARE, 30), (Rar.EPIC, 10) }.Select(x => new BunnyRarity { ID = x.Item1, ProbabilityPercent = x.Item2 }).ToArray();
@@ -219,7 +223,9 @@ public static class UIScene
 		L(nb.transform, E.CongratsYouGot);
 		nb.bunnyImage = C<Image>("BunnyImage", nb.transform);
 		nb.bunnyNameText = T("BunnyNameText", nb.transform);
-		nb.carrotRefund = P(nb.transform, "CarrotRefund", E.YouAlreadyOwnThisBunny, E.CarrotsBack).gameObject;
+		nb.carrotRefund = P(nb.transform, "CarrotRefund", E.YouAlreadyOwnThisBunny, E.HereIs).gameObject;
+		T("Carrots", nb.carrotRefund.transform, "1000");
+		L(nb.carrotRefund.transform, E.CarrotsBack);
 		nb.tryButton = B("TryButton", nb.transform, b.OnGachaponTryClick, E.Try).gameObject;
 		B("OKButton", nb.transform, nb.Hide, E.OK);
 
@@ -251,7 +257,8 @@ public static class UIScene
 		s.carrotIcon = A(Go("CarrotIcon", t));
 		B("FreeCarrotsButton", t, s.OnWatchVideoAdClick, E.WatchAd);
 		s.videoAdDisabledButton = Go("VideoAdDisabledButton", t, false);
-		foreach (var id in new[] { E.CarrotPack1Price, E.CarrotPack2Price, E.CarrotPack3Price }) B(id.ToString().Replace("Price", ""), t, null, id);
+		foreach (var (id, n) in new[] { (E.CarrotPack1Price, "1000"), (E.CarrotPack2Price, "10000"), (E.CarrotPack3Price, "100000") })
+			T("Carrots", B(id.ToString().Replace("Price", ""), t, null, id).transform, n);
 		s.noInternetPopup = P(t, "NoInternetPopup", E.NoInternetConnection);
 		B("BackButton", t, s.OnBackClick);
 	}
@@ -341,8 +348,9 @@ public static class UIScene
 			var tile = B("Tile" + i, tiles.transform, () => g.ShowPopUp(i)).transform;
 			tile.localPosition = new Vector3(i % 3 * 200 - 200, 200 - i / 3 * 200, 0);
 			Go("Content", tile);
-			Go("StampRing", tile, false);
-			Go("StampRingAnimation", tile, false);
+			// the stamp's ring (a mark stands for its image)
+			T("Mark", Go("StampRing", tile, false).transform, "X");
+			T("Mark", Go("StampRingAnimation", tile, false).transform, "X");
 			return tile.gameObject;
 		}).ToArray();
 		g.anyLowerTile = (RectTransform)g.tiles[7].transform;

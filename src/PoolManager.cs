@@ -73,20 +73,13 @@ public class PoolManager : MonoBehaviour {
         return pool;
     }
 
+    // In the order of PoolableObjectId.
     private GameObject GetPrefab(PoolableObjectId id) {
         WorldManager world = WorldManager.Instance;
-        switch (id) {
-            case PoolableObjectId.Platform: return world.platformPrefab;
-            case PoolableObjectId.Bush: return world.bushPrefab;
-            case PoolableObjectId.Grass1: return world.grass1Prefab;
-            case PoolableObjectId.Grass2: return world.grass2Prefab;
-            case PoolableObjectId.SmallDirtPatch: return world.smallDirtPatchPrefab;
-            case PoolableObjectId.BigDirtPatch: return world.bigDirtPatchPrefab;
-            case PoolableObjectId.SmallCarrot: return world.smallCarrotPrefab;
-            case PoolableObjectId.Prop: return world.propPrefab;
-            case PoolableObjectId.SpikeStrip: return world.spikeStripPrefab;
-            case PoolableObjectId.MountainSign: return world.mountainSignPrefab;
-            default: return world.flagPolePrefab;
-        }
+        GameObject[] prefabs = {
+            world.platformPrefab, world.bushPrefab, world.grass1Prefab, world.grass2Prefab, world.smallDirtPatchPrefab, world.bigDirtPatchPrefab,
+            world.smallCarrotPrefab, world.propPrefab, world.spikeStripPrefab, world.mountainSignPrefab, world.flagPolePrefab
+        };
+        return prefabs[(int)id];
     }
 }

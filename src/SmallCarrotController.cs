@@ -5,11 +5,6 @@ using UnityEngine;
 /// </summary>
 public class SmallCarrotController : Carrot
 {
-    public SmallCarrotController()
-    {
-        value = 1;
-    }
-
     // Taken again from the pool: collectable again.
     private void OnEnable()
     {

@@ -33,7 +33,7 @@ public class TimerUIController : MonoBehaviour
         gameObject.SetActive(true);
         trialTimerBox.SetActive(true);
 
-        secondsUsed = Mathf.Min((float)PlayerDataManager.Instance.LastTimeTrialInGame, TRIAL_DURATION);
+        secondsUsed = Mathf.Min(PlayerDataManager.Instance.LastTimeTrialInGame, TRIAL_DURATION);
         UpdateTimer();
     }
 
@@ -53,7 +53,7 @@ public class TimerUIController : MonoBehaviour
         secondsUsed = Mathf.Min(secondsUsed + Time.deltaTime, TRIAL_DURATION);
 
         int wholeSecondsUsed = Mathf.CeilToInt(secondsUsed);
-        if (wholeSecondsUsed != (int)PlayerDataManager.Instance.LastTimeTrialInGame)
+        if (wholeSecondsUsed != PlayerDataManager.Instance.LastTimeTrialInGame)
             PlayerDataManager.Instance.LastTimeTrialInGame = wholeSecondsUsed;
 
         UpdateTimer();

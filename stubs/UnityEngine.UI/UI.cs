@@ -4,6 +4,7 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
+	[System.Serializable]
 	public class UnityEvent
 	{
 		List<UnityAction> calls = new List<UnityAction>();

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		[Serializable] class Param { public string name; public float f; public bool b; }
 		[Serializable] class Ev { public string trigger, method; public float seconds; }
-		[Serializable] class Pending { public string method; public float left; }
+		[Serializable] class Pending { public string method, trigger; public float left; public bool run; }
 		List<Param> parameters = new List<Param>();
 		List<Ev> events = new List<Ev>();
 		List<Pending> pending = new List<Pending>();
@@ -26,10 +26,14 @@ namespace UnityEngine
 		{
 			P(name).b = true;
 			if (!isActiveAndEnabled) return;
-			foreach (var e in events) if (e.trigger == name) pending.Add(new Pending { method = e.method, left = e.seconds });
+			// a clip with events takes over the state: what is left of the other triggers' clips no longer fires
+			if (events.Exists(e => e.trigger == name)) pending.RemoveAll(p => p.trigger != name);
+			foreach (var e in events) if (e.trigger == name) pending.Add(new Pending { method = e.method, trigger = name, left = e.seconds });
 			if (pending.Count > 0 && !busy.Contains(this)) busy.Add(this);
 		}
-		public void ResetTrigger(string name) { P(name).b = false; }
+		// a trigger reset before the animator has taken it up plays no clip, so its events are dropped
+		public void ResetTrigger(string name) { P(name).b = false; pending.RemoveAll(p => p.trigger == name && !p.run); }
+		public bool GetBool(string name) => P(name).b;
 		public void SetFloat(string name, float v) { P(name).f = v; }
 		public void StopPlayback() { }
 
@@ -44,6 +48,7 @@ namespace UnityEngine
 				{
 					if (a == null || !a.isActiveAndEnabled) break;
 					p.left -= dt;
+					p.run = true;
 					if (p.left > 1e-5f) continue;
 					a.pending.Remove(p);
 					a.gameObject.SendMessage(p.method);

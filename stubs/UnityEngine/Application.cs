@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Application (engine not available here): data folder, platform answers, quit.
+// Stand-in for Unity's UnityEngine.Application (engine not available here): data folder, network answer, quit.
 namespace UnityEngine
 {
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }

@@ -1,10 +1,7 @@
 // Stand-in for Unity's audio (plain: state is kept, nothing is played): AudioSource, AudioClip, AudioListener.
 namespace UnityEngine
 {
-	public class AudioClip : Object
-	{
-		public float length => 0;
-	}
+	public class AudioClip : Object { }
 
 	public class AudioListener : Behaviour { }
 

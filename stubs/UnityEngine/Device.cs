@@ -5,8 +5,12 @@ namespace UnityEngine
 {
 	public static class ScreenCapture
 	{
-		public static void CaptureScreenshot(string filename) =>
-			File.WriteAllBytes(Path.Combine(Application.persistentDataPath, filename), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII="));
+		public static void CaptureScreenshot(string filename)
+		{
+			string p = Path.GetFullPath(Path.Combine(Application.persistentDataPath, filename));
+			Directory.CreateDirectory(Path.GetDirectoryName(p));
+			File.WriteAllBytes(p, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII="));
+		}
 	}
 
 	public static class Handheld

@@ -38,19 +38,19 @@ namespace UnityEngine
 			for (fixedAcc += Time.deltaTime; fixedAcc >= Time.fixedDeltaTime * 0.999f; fixedAcc -= Time.fixedDeltaTime)
 			{
 				Time.BeginFixed();
-				Broadcast("FixedUpdate");
+				Broadcast(0);
 				Coroutine.Run(true);
 				foreach (var p in PhysicsSteps.ToArray()) Try(() => p(Time.fixedDeltaTime));
 				Time.inFixed = false;
 			}
 			RunStarts();
-			Broadcast("Update");
+			Broadcast(1);
 			Coroutine.Run(false);
 			foreach (var f in FrameSteps.ToArray()) Try(f);
 			var r = queued.Where(q => q.f < Time.frameCount).ToArray();
 			queued.RemoveAll(q => q.f < Time.frameCount);
 			foreach (var q in r) Try(q.a);
-			Broadcast("LateUpdate");
+			Broadcast(2);
 			foreach (var d in destroys.ToArray()) if (d.t <= Time.time) { destroys.Remove(d); DestroyNow(d.o); }
 			if (pending >= 0) { int i = pending; pending = -1; Load(i); }
 		}
@@ -67,9 +67,16 @@ namespace UnityEngine
 			}
 		}
 
-		static void Broadcast(string msg)
+		static readonly Dictionary<Type, MethodInfo[]> loops = new Dictionary<Type, MethodInfo[]>();
+		internal static MethodInfo[] Loop(Type t)
 		{
-			foreach (var c in comps.ToArray()) if (c.live && c.started) Send(c, msg);
+			if (!loops.TryGetValue(t, out var m)) loops[t] = m = new[] { "FixedUpdate", "Update", "LateUpdate" }.Select(n => FindMethod(t, n, null)).ToArray();
+			return m;
+		}
+
+		static void Broadcast(int i)
+		{
+			foreach (var c in comps.ToArray()) if (c.loop[i] != null && c.live && c.started && !c.destroyed) Invoke(c, c.loop[i], null);
 		}
 
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();

@@ -34,6 +34,7 @@ namespace UnityEngine
 		internal void Attach(Component c)
 		{
 			c.go = this;
+			c.loop = Engine.Loop(c.GetType());
 			components.Add(c);
 			Engine.comps.Add(c);
 			if (Engine.IsLoadingScene) Engine.toFill.Add(c);
@@ -96,9 +97,9 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			var path = name.Trim('/').Split('/');
-			foreach (var g in Engine.objects.ToArray())
+			foreach (var g in Engine.objects)
 			{
-				if (!g.InScene || !g.activeInHierarchy) continue;
+				if (g.name != path[path.Length - 1] || !g.InScene || !g.activeInHierarchy) continue;
 				var t = g.transform;
 				int i = path.Length - 1;
 				while (i >= 0 && t != null && t.name == path[i]) { t = t.parent; i--; }
@@ -106,6 +107,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.InScene && g.activeInHierarchy && g.tag == tag).ToArray();
+		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag && g.InScene && g.activeInHierarchy).ToArray();
 	}
 }

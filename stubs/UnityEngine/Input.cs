@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static void HostPressKey(KeyCode key) => keys.Add(key);
 
 		public static bool GetButton(string name) => now.Contains(name);
-		public static bool GetButtonDown(string name) => now.Contains(name) && !was.Contains(name);
 		public static bool GetButtonUp(string name) => !now.Contains(name) && was.Contains(name);
 		public static bool GetKeyDown(KeyCode key) => keysNow.Contains(key);
 

@@ -26,21 +26,9 @@ namespace UnityEngine
 		public override bool Equals(object o) => (o is null || o is Object) && this == (Object)o;
 		public override int GetHashCode() => base.GetHashCode();
 
-		public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays, null, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, false, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, false, position, rotation);
-
-		static T Clone<T>(T original, Transform parent, bool stays, Vector3? pos, Quaternion? rot) where T : Object
+		public static T Instantiate<T>(T original, Transform parent = null) where T : Object
 		{
-			GameObject src = original is GameObject g ? g : (original as Component)?.gameObject;
-			if (src == null)
-			{
-				var o = (Object)original.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-				o.name = original.name + "(Clone)";
-				return (T)o;
-			}
+			GameObject src = original as GameObject ?? ((Component)(Object)original).gameObject;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			var gos = new List<GameObject>();
 			src.transform.Walk(t => gos.Add(t.gameObject), true);
@@ -65,9 +53,8 @@ namespace UnityEngine
 			var root = (GameObject)map[src];
 			root.name = src.name + "(Clone)";
 			var rt = root.transform;
-			if (parent == null || stays) { rt.localPosition = src.transform.position; rt.localRotation = src.transform.rotation; rt.localScale = src.transform.lossyScale; }
-			if (parent != null) rt.SetParent(parent, stays);
-			if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot.Value; }
+			if (parent != null) rt.SetParent(parent, false);
+			else { rt.localPosition = src.transform.position; rt.localRotation = src.transform.rotation; rt.localScale = src.transform.lossyScale; }
 			Engine.Activate(root);
 			return (T)map[original];
 		}
@@ -79,7 +66,10 @@ namespace UnityEngine
 			for (var t = s.GetType(); t != null && t != typeof(object); t = t.BaseType)
 				if (!coreTypes.Contains(t))
 					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(c, CopyValue(f.GetValue(s), map));
+					{
+						object v = f.GetValue(s), n = CopyValue(v, map);
+						if (!ReferenceEquals(v, n) || v is Object || v is string || v is ValueType || f.GetValue(c) == null) f.SetValue(c, n);
+					}
 			if (s is Behaviour b) ((Behaviour)c).enabled0 = b.enabled0;
 			if (s is Transform st) { var ct = (Transform)c; ct.localPosition = st.localPosition; ct.localRotation = st.localRotation; ct.localScale = st.localScale; }
 		}
@@ -126,7 +116,7 @@ namespace UnityEngine
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keep = true;
+			if (go != null && go.transform.parent == null) go.keep = true; // as Unity: only a root object is kept
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's rendering types (plain: values are kept, nothing is drawn): renderers, sprites, textures, materials, meshes, particles, cameras, screen.
+// Stand-in for Unity's rendering types (plain: values are kept, nothing is drawn): renderers, sprites, textures, materials, meshes, particles, cameras, canvas, screen.
 using System;
 using System.Collections.Generic;
 namespace UnityEngine
@@ -137,6 +137,8 @@ namespace UnityEngine
 			return transform.position + transform.rotation * l;
 		}
 	}
+
+	public class Canvas : Behaviour { }
 
 	public static class Screen
 	{

@@ -12,7 +12,8 @@ namespace UnityEngine
 		internal static void Fill(List<Component> list)
 		{
 			for (int i = 0; i < list.Count; i++)
-				if (!list[i].destroyed && list[i].GetType().Assembly != typeof(Object).Assembly) FillFields(list[i], list[i], 0);
+				if (!list[i].destroyed && list[i].GetType().Assembly != typeof(Object).Assembly)
+					try { FillFields(list[i], list[i], 0); } catch (Exception e) { Debug.LogException(e); }
 		}
 
 		static IEnumerable<FieldInfo> Serialized(Type type)

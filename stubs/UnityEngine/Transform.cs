@@ -1,13 +1,12 @@
 // Stand-in for Unity's Transform and RectTransform (engine not available here): hierarchy, sibling order, local and world TRS.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum Space { World, Self }
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform parent0;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -16,10 +15,9 @@ namespace UnityEngine
 		public Vector3 localScale { get; set; } = Vector3.one;
 
 		public Transform parent { get => parent0; set => SetParent(value); }
-		public Transform root => parent0 == null ? this : parent0.root;
+		internal Transform root => parent0 == null ? this : parent0.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -80,7 +78,7 @@ namespace UnityEngine
 			p = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return parent0 == null ? p : parent0.TransformPoint(p);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if (parent0 != null) p = parent0.InverseTransformPoint(p);
 			p = Quaternion.Inverse(localRotation) * (p - localPosition);
