@@ -8,6 +8,7 @@ namespace UnityEngine
 	{
 		internal GameObject go;
 		internal bool awoken, live, started;
+		internal long awakeOrder;
 		internal System.Reflection.MethodInfo[] loop;
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;

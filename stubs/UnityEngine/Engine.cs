@@ -23,6 +23,7 @@ namespace UnityEngine
 		internal static readonly List<(string name, Action build)> scenes = new List<(string, Action)>();
 		internal static int current = -1, pending = -1;
 		static float fixedAcc;
+		static long awakes;
 
 		public static void OnNextFrame(Action a) => queued.Add((a, Time.frameCount));
 		public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
@@ -61,7 +62,7 @@ namespace UnityEngine
 		{
 			for (int n = 0; n < 100; n++)
 			{
-				var l = comps.Where(c => c.live && !c.started).ToArray();
+				var l = comps.Where(c => c.live && !c.started).OrderBy(c => c.awakeOrder).ToArray();
 				if (l.Length == 0) return;
 				foreach (var c in l) if (c.live && !c.started) { c.started = true; Send(c, "Start"); }
 			}
@@ -115,7 +116,7 @@ namespace UnityEngine
 		internal static void Wake(Component c)
 		{
 			if (c.destroyed || !c.go.activeInHierarchy) return;
-			if (!c.awoken) { c.awoken = true; Send(c, "Awake"); }
+			if (!c.awoken) { c.awoken = true; c.awakeOrder = ++awakes; Send(c, "Awake"); }
 			if (!c.live && Enabled(c) && !c.destroyed && c.go.activeInHierarchy) { c.live = true; Send(c, "OnEnable"); }
 		}
 

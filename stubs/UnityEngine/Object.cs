@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Object (engine not available here): names, fake null, Instantiate (deep hierarchy clone), Destroy, Find.
+// Stand-in for Unity's UnityEngine.Object and ScriptableObject (engine not available here): names, fake null, Instantiate (deep hierarchy clone), Destroy, DontDestroyOnLoad.
 using System;
 using System.Collections;
 using System.Collections.Generic;
