@@ -86,7 +86,8 @@ public static partial class MainScene
 			b.smack.SetActive(false);
 			b.jumpAudio = GameAudio<BunnyAudio>(g, "Jump");
 			string bare = id.ToString().Replace("BUNNY", "");
-			string nm = names.FirstOrDefault(n => n.Equals(id.ToString(), StringComparison.OrdinalIgnoreCase));
+			string nm = id == Id.TEACHERBUNNY ? "TeacherBella" : id == Id.STUDENTBUNNY ? "Kiki" : id == Id.PROFESSORBUNNY ? "ProfessorLeo"
+				: names.FirstOrDefault(n => n.Equals(id.ToString(), StringComparison.OrdinalIgnoreCase));
 			if (nm != null) Set(b, "bunnyNameId", Enum.Parse(typeof(LocalizableElementId), nm));
 			string th = themes.FirstOrDefault(n => n.Equals(bare, StringComparison.OrdinalIgnoreCase) || (id == Id.GROOVYBUNNY && n == "Disco"));
 			if (th != null) Set(b, "themeId", Enum.Parse(typeof(ThemeId), th));
@@ -112,7 +113,8 @@ public static partial class MainScene
 	{
 		var ui = Find<BunniesUIController>();
 		Transform Parent(Rarity r) => r == Rarity.EPIC ? ui.epicBunniesParent : r == Rarity.RARE ? ui.rareBunniesParent : ui.commonBunniesParent;
-		Card(ui.commonBunniesParent, Id.FATBUNNY, Cat.FREE, Rarity.NONE, 0, 0);
+		// The default bunny is a shop card at no price: BunniesUIController hides cards of other categories in the shop lists.
+		Card(ui.commonBunniesParent, Id.FATBUNNY, Cat.SHOP, Rarity.NONE, 0, 0);
 		foreach (var kv in Roster.Premium.OrderBy(kv => kv.Value))
 		{
 			var r = Roster.PremiumRarity(kv.Value);
@@ -140,6 +142,10 @@ public static partial class MainScene
 		c.mountainUnlockedAt = mountain;
 		c.bunnySprite = Obj("Sprite", g.transform, true).AddComponent<Image>();
 		c.bunnySprite.sprite = Bunny(id).sprite;
+		var name = Obj("Name", g.transform, true);
+		name.AddComponent<Text>();
+		Set(name.AddComponent<LocalizableUIElement>(), "localizableElementId",
+			typeof(Bunny).GetField("bunnyNameId", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Bunny(id)));
 		c.priceTag = Obj("PriceTag", g.transform, true);
 		c.priceText = Obj("PriceText", c.priceTag.transform, true).AddComponent<Text>();
 	}
