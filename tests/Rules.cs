@@ -1,0 +1,300 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+using Id = BunniesManager.BunnyId;
+using C = BingoCondition;
+
+// The rules the jobs rest on, each with the cases that tell a right rule from a wrong one.
+public class Rules
+{
+	[Theory]
+	[InlineData(0, 2, 2)]
+	[InlineData(5, 1, 2)]
+	[InlineData(5, 2, 4)]
+	public void Score_LandingCreditsFlatsAdvancedTimesMultiplier(int hopsBefore, int flats, int gain)
+	{
+		G.NewGame();
+		G.StartRound();
+		G.Hops(hopsBefore);
+		int before = int.Parse(G.Score);
+		G.Hop(flats);
+		Assert.Equal(before + gain, int.Parse(G.Score));
+		Assert.Equal(before + gain, G.Player.Score);
+	}
+
+	// Each small carrot touched gives 1, the big carrot at a peak bursts into 10; the count is saved with the round.
+	[Fact]
+	public void Carrots_CreditedAsCollectedAndKeptWithTheRoundAcrossARestart()
+	{
+		G.NewGame();
+		G.StartRound();
+		int Big() => G.World.Landforms.Count(l => l.BigCarrot != null && l.BigCarrot.GetComponent<CircleCollider2D>().enabled);
+		for (int i = 0; i < 4; i++)
+		{
+			int c = G.Data.Carrots, big = Big();
+			var small = G.World.Landforms.SelectMany(l => l.SmallCarrots).Where(x => x.activeSelf).ToList();
+			G.Hop();
+			G.Wait(2);
+			Assert.Equal(c + small.Count(x => !x.activeSelf) + 10 * (big - Big()), G.Data.Carrots);
+		}
+		int n = G.Data.Carrots;
+		Assert.True(n >= 10);
+		Assert.Equal(n.ToString(), G.UI.inGameUI.carrotsText.text);
+		Assert.Contains("+" + n + "\n", G.Die());
+		G.Reboot();
+		Assert.StartsWith("[MainMenuUI]\n  " + n + "\n", G.Do());
+		Assert.Equal((4, 1, 4, n), (G.Data.Highscore, G.Data.RoundsPlayed, G.Data.TotalNumHops, G.Data.TotalNumCarrotsCollected));
+	}
+
+	[Fact]
+	public void ContinuePrice_Is100TimesTwoToTheRevives()
+	{
+		G.NewGame();
+		G.Data.Carrots = 350;
+		G.StartRound();
+		G.Hops(5);
+		Assert.Contains("Continue\n  100\n", G.Die());
+		int c = G.Data.Carrots;
+		G.Do("click InGameUIController.OnContinueWithCarrotsClick", "wait 3");
+		Assert.Equal(c - 100, G.Data.Carrots);
+		Assert.Contains("Continue\n  200\n", G.Die());
+		c = G.Data.Carrots;
+		G.Do("click InGameUIController.OnWatchAdToContinueClick", "wait 3");
+		Assert.Equal(c, G.Data.Carrots);
+		Assert.Contains("Continue\n  400\n", G.Die());
+		c = G.Data.Carrots;
+		Assert.Contains("Not enough carrots!", G.Do("click InGameUIController.OnContinueWithCarrotsClick", "wait 1"));
+		Assert.Equal(c, G.Data.Carrots);
+	}
+
+	[Theory]
+	[InlineData(false, 0, true)]
+	[InlineData(true, 0, false)]
+	[InlineData(false, 4, false)]
+	public void FirstDeath_OnTheFirstMountainOnePopupAndFreeReviveThenGameOver(bool shownBefore, int hopsBefore, bool popup)
+	{
+		G.NewGame();
+		G.Data.ShowedFirstDeathPopup = shownBefore;
+		G.StartRound();
+		G.Hops(hopsBefore);
+		var last = G.Player.LastCreditedPlatform;
+		G.Hop(1, -4f);
+		var s = G.Wait(0.5f);
+		Assert.Equal(popup, s.Contains("Don't hit the slopes!"));
+		s = G.Wait(3);
+		Assert.Equal(!popup, G.Has(s, "GameOverUI"));
+		if (!popup) return;
+		Assert.True(G.Data.ShowedFirstDeathPopup);
+		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
+		Assert.Equal(last.transform.position.y + PlayerController.Y_OFFSET_BETWEEN_BUNNY_AND_TERRAIN_CENTERS, G.Player.transform.position.y, 2);
+		Assert.Equal(0, G.Player.timesRevived);
+		Assert.True(G.Has(G.Die(), "GameOverUI"));
+	}
+
+	[Theory]
+	[InlineData(null, C.Carrots, 20, 20, 0, 0, 0, true)]
+	[InlineData(null, C.Carrots, 20, 19, 0, 0, 0, false)]
+	[InlineData(null, C.Hops, 10, 0, 10, 0, 0, true)]
+	[InlineData(null, C.Hops, 10, 0, 9, 0, 0, false)]
+	[InlineData(null, C.Mountain, 2, 0, 0, 1, 0, true)]
+	[InlineData(null, C.Mountain, 2, 0, 0, 0, 0, false)]
+	[InlineData(null, C.Points, 20, 0, 0, 0, 20, true)]
+	[InlineData(null, C.Points, 20, 0, 0, 0, 19, false)]
+	[InlineData(null, C.Score, 30, 0, 0, 0, 30, true)]
+	[InlineData(Id.FATBUNNY, C.Hops, 10, 0, 10, 0, 0, true)]
+	[InlineData(Id.POOBUNNY, C.Hops, 10, 0, 10, 0, 0, false)]
+	[InlineData(Id.POOBUNNY, C.Buy, 0, 0, 0, 0, 0, false)]
+	[InlineData(Id.FATBUNNY, C.Buy, 0, 0, 0, 0, 0, true)]
+	public void BingoTile_MatchesItsGoalOnceForItsBunny(Id? bunny, C condition, int value, int carrots, int hops, int mountain, int score, bool met)
+	{
+		G.NewGame();
+		var tile = new BingoTile(bunny, condition, value);
+		Assert.Equal(met, tile.Verify(Id.FATBUNNY, score, mountain, carrots, hops, 0));
+		Assert.Equal(met, tile.IsCompleted);
+		Assert.False(tile.Verify(Id.FATBUNNY, score, mountain, carrots, hops, 0));
+	}
+
+	static BingoCard Card(params int[] met)
+	{
+		var card = new BingoCard(BingoDifficulty.Easy);
+		var tiles = Enumerable.Range(0, 9).Select(i => new BingoTile(null, C.Carrots, met.Contains(i) ? 1 : 999)).ToArray();
+		typeof(BingoCard).GetField("tiles", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(card, tiles);
+		return card;
+	}
+
+	[Theory]
+	[InlineData(true, 0, 1, 2)]
+	[InlineData(true, 3, 4, 5)]
+	[InlineData(true, 6, 7, 8)]
+	[InlineData(true, 0, 3, 6)]
+	[InlineData(true, 1, 4, 7)]
+	[InlineData(true, 2, 5, 8)]
+	[InlineData(true, 0, 4, 8)]
+	[InlineData(true, 2, 4, 6)]
+	[InlineData(false, 0, 1, 3)]
+	[InlineData(false, 1, 5, 6, 8)]
+	public void BingoCard_AFullLineCompletesTheCard(bool line, params int[] met)
+	{
+		G.NewGame();
+		var card = Card(met);
+		Assert.Equal(met, card.CheckForNewMatches(Id.FATBUNNY, 0, 0, 1, 0, 0));
+		Assert.Equal(line, card.IsCompleted);
+		if (line) Assert.Equal(met, card.WinningCombination);
+		Assert.Equal(line, card.Reward != null);
+	}
+
+	[Fact]
+	public void BingoLine_ClaimsItsRewardMakesANewCardAndWaits24Hours()
+	{
+		G.NewGame();
+		var bingo = BingoSystemController.instance;
+		typeof(BingoSystemController).GetField("currentCard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bingo, Card(3, 4, 5));
+		Assert.True(bingo.IsBingoAvailable);
+		Assert.True(bingo.CheckForNewMatches(Id.FATBUNNY, 0, 0, 1, 0, 0));
+		G.Wait(8);
+		var won = (typeof(BingoSystemController).GetField("currentCard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bingo) as BingoCard);
+		Assert.False(won.IsCompleted);
+		Assert.All(won.Tiles, t => Assert.False(t.IsCompleted));
+		bool skin = MainScene.Roster.Bingo.Any(G.Data.GetBunnyOwnership);
+		Assert.True(skin ^ new[] { 30, 100, 300 }.Contains(G.Data.Carrots), "carrots " + G.Data.Carrots);
+		Assert.True((DateTime.Now - G.Data.LastTimeBingoCardWasCompleted).TotalMinutes < 1);
+		Assert.False(bingo.IsBingoAvailable);
+		var s = G.Do("key escape", "wait 2", "click UIManager.ShowBingoUI true", "wait 1");
+		Assert.Contains("  23:59:", s);
+	}
+
+	[Theory]
+	[InlineData(20, "03:59:")]
+	[InlineData(25, null)]
+	public void BingoWait_CountsDownADayFromTheLastCard(int hoursAgo, string countdown)
+	{
+		G.NewGame();
+		G.Data.LastTimeBingoCardWasCompleted = DateTime.Now.AddHours(-hoursAgo);
+		Assert.Equal(countdown == null, BingoSystemController.instance.IsBingoAvailable);
+		var s = G.Do("click UIManager.ShowBingoUI true", "wait 1");
+		if (countdown != null) Assert.Contains("  " + countdown, s);
+		else Assert.DoesNotContain(":", s);
+	}
+
+	[Fact]
+	public void BingoCard_MadeFromTheEasyGoalsAndKeptInTheDataFolder()
+	{
+		G.NewGame();
+		var file = Path.Combine(G.Dir, "bingo.txt");
+		var values = new[] { (C.Carrots, new[] { 20, 30, 40 }), (C.Mountain, new[] { 2, 3 }), (C.Hops, new[] { 10, 20, 30 }), (C.Points, new[] { 20, 30, 40 }) }.ToDictionary(x => x.Item1, x => x.Item2);
+		for (int seed = 1; seed <= 10; seed++)
+		{
+			var old = File.ReadAllBytes(file);
+			UnityEngine.Random.InitState(seed);
+			BingoSystemController.instance.OnResetPlayerData();
+			var tiles = BingoSystemController.instance.CurrentCard.Tiles;
+			Assert.Equal(9, tiles.Length);
+			var buy = tiles.Where(t => t.Condition == C.Buy).Select(t => t.Bunny.Value).ToList();
+			Assert.All(buy, b => Assert.Contains(b, new[] { Id.SPOOKYBUNNY, Id.POOBUNNY }));
+			Assert.Equal(buy.Count, buy.Distinct().Count());
+			var goals = tiles.Where(t => t.Condition != C.Buy).ToList();
+			Assert.All(goals, t => Assert.Contains(t.Value.Value, values[t.Condition]));
+			Assert.Equal(goals.Count, goals.Select(t => (t.Condition, t.Value)).Distinct().Count());
+			Assert.NotEqual(old, File.ReadAllBytes(file));
+		}
+		var card = BingoSystemController.instance.CurrentCard.Tiles.Select(t => (t.Condition, t.Value, t.Bunny)).ToArray();
+		G.Reboot();
+		Assert.Equal(card, BingoSystemController.instance.CurrentCard.Tiles.Select(t => (t.Condition, t.Value, t.Bunny)).ToArray());
+	}
+
+	[Theory]
+	[InlineData(0, 0, true, null)]
+	[InlineData(1, 1, false, "01:59")]
+	[InlineData(1, 3.01, true, null)]
+	[InlineData(4, 2.5, false, "00:29")]
+	public void Gift_FirstAtOnceThenEveryThreeHoursWithACountdown(int claimed, double hoursAgo, bool ready, string countdown)
+	{
+		G.NewGame();
+		G.Data.NumberOfGiftBoxesClaimed = claimed;
+		if (claimed > 0) G.Data.LastTimeGiftBoxWasClaimed = DateTime.Now.AddHours(-hoursAgo);
+		G.Data.SaveData();
+		G.Reboot();
+		Assert.Equal(ready, GiftManager.Instance.giftButton.interactable);
+		var s = G.Do();
+		Assert.Equal(ready, !s.Contains("Come back in"));
+		if (countdown == null) return;
+		Assert.Contains("Come back in\n  " + countdown + "\n", s);
+		Assert.DoesNotContain("Come back in\n  " + countdown + "\n", G.Wait(61));
+	}
+
+	[Fact]
+	public void TrialTimer_PausedAtGameOverAndKeptAcrossARestart()
+	{
+		G.NewGame();
+		G.Data.RoundsPlayed = 2;
+		G.StartRound();
+		G.GameOver();
+		var trial = G.UI.gameOverUI.bunnyId;
+		G.Do("click GameOverUIController.OnTrialBunnyClick", "wait 30.5");
+		Assert.InRange(G.Data.LastTimeTrialInGame, 30, 32);
+		G.Die();
+		int used = G.Data.LastTimeTrialInGame;
+		G.Wait(30);
+		Assert.Equal(used, G.Data.LastTimeTrialInGame);
+		G.Reboot();
+		var s = G.Do("click GameManager.Play false", "wait 1");
+		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
+		Assert.True(G.Data.IsBunnyTrialActive);
+		Assert.InRange(G.UI.timerUI.timeRemaining.TotalSeconds, 180 - used - 6, 180 - used);
+		Assert.Contains("[TimerUI]\n  0" + (180 - used) / 60 + ":", s);
+	}
+
+	[Theory]
+	[InlineData(false, 0)]
+	[InlineData(true, 1000)]
+	public void Gachapon_ADuplicateRefunds1000(bool ownAll, int carrots)
+	{
+		G.NewGame();
+		if (ownAll) foreach (Id id in Enum.GetValues(typeof(Id))) G.Data.SetBunnyOwnership(id, true);
+		UnityEngine.Random.InitState(7);
+		int owned = BunniesManager.Instance.GetNumOwnedBunnies();
+		G.Data.Carrots = 2000;
+		G.Do("click MainMenuUIController.OnGachaponClick", "click BunniesUIController.OnGachaponButtonClick", "wait 10");
+		Assert.Equal(carrots, G.Data.Carrots);
+		Assert.Equal(owned + (ownAll ? 0 : 1), BunniesManager.Instance.GetNumOwnedBunnies());
+		Assert.True(G.Data.GetBunnyOwnership(BunniesManager.Instance.ActiveBunnyId));
+	}
+
+	[Theory]
+	[InlineData(4, false)]
+	[InlineData(5, true)]
+	[InlineData(9, false)]
+	[InlineData(10, true)]
+	public void Interstitial_ShownAtEveryFifthGameOver(int counter, bool shown)
+	{
+		G.NewGame();
+		G.Data.InterstitialAdCounter = counter;
+		G.Data.ShowedFirstDeathPopup = true;
+		G.StartRound();
+		Assert.Equal(shown, G.Log(() => G.Die()).Contains("[Ads] show video "));
+		Assert.Equal(counter + 1, G.Data.InterstitialAdCounter);
+		Assert.True(G.Has(G.Do(), "GameOverUI"));
+	}
+
+	[Theory]
+	[InlineData("carrotpack1", "Unpaid", 0, null)]
+	[InlineData("premiumbunny1", "Unpaid", 0, Id.GROOVYBUNNY)]
+	[InlineData("carrotpack1", "Duplicate", 0, null)]
+	[InlineData("premiumbunny1", "Duplicate", 0, Id.GROOVYBUNNY)]
+	[InlineData("carrotpack2", "Paid", 10000, null)]
+	[InlineData("premiumbunny7", "Paid", 0, Id.SHIBABUNNY)]
+	public void Purchase_GrantsOnlyWhenPaidOrRestored(string product, string answer, int carrots, Id? bunny)
+	{
+		G.NewGame();
+		var p = CodelessIAPStoreListener.Instance.GetProduct(product);
+		if (answer == "Paid") GameManager.Instance.FullfillPurchase(p);
+		else GameManager.Instance.HandleFailedPurchase(p, answer == "Duplicate" ? PurchaseFailureReason.DuplicateTransaction : PurchaseFailureReason.PurchasingUnavailable);
+		G.Wait(1);
+		Assert.Equal(carrots, G.Data.Carrots);
+		if (bunny != null) Assert.Equal(answer != "Unpaid", G.Data.GetBunnyOwnership(bunny.Value));
+	}
+}
