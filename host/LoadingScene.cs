@@ -21,9 +21,7 @@ public static class LoadingScene
 	{
 		var t = new GameObject(name, typeof(RectTransform));
 		t.transform.SetParent(parent.transform, false);
-		var text = new GameObject("Text", typeof(RectTransform));
-		text.transform.SetParent(t.transform, false);
-		text.AddComponent<Text>().text = name.Substring(name.IndexOf('_') + 1);
+		t.AddComponent<Image>(); // the title's art is missing here: a blank image
 		return t;
 	}
 }

@@ -13,7 +13,7 @@ public class PublisherManager : MonoBehaviour {
 	[Header("Build")]
 	public Publishers ActivePublisher = Publishers.DORSALIO;
 	public BrandingOptions ActiveBranding = BrandingOptions.DORSALIO_KAWAIIBUNNY;
-	public string BundleID = "com.dorsalio.kawaiibunny";
+	public string BundleID = "com.dorsalio.bunny";
 
 	private static PublisherManager _instance;
 

@@ -11,7 +11,9 @@ public class Jobs
 	public void Job01_Start_BrandingThenHowToPlayFirstThenMenuWithSavedCarrots()
 	{
 		G.NewGame(false, 30);
-		Assert.StartsWith("[LoadingScreenManager]\n  ", G.Do());
+		Assert.StartsWith("[LoadingScreenManager]\n", G.Do());
+		var loading = GameObject.Find(nameof(LoadingScreenManager)).GetComponent<LoadingScreenManager>();
+		Assert.NotEqual(loading.Title_FatBunny.activeSelf, loading.Title_KawaiiBunny.activeSelf);
 		var s = G.Wait(3.5f);
 		Assert.True(G.Has(s, "HowToPlayUI"), s);
 		Assert.All(new Object[] { MusicManager.Instance, SfxManager.Instance, MonetizationManager.Instance, G.Data, AnalyticsManager.Instance,
