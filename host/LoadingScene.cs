@@ -7,6 +7,11 @@ public static class LoadingScene
 	public static void Build()
 	{
 		new GameObject(nameof(PublisherManager)).AddComponent<PublisherManager>();
+		// The log viewer keeps itself across scene loads, so it is made once, in the scene that is loaded once.
+		var ls = new GameObject(nameof(UnityLogsViewerManager)).AddComponent<UnityLogsViewerManager>();
+		ls.reporter = new GameObject("Reporter");
+		ls.reporter.transform.SetParent(ls.transform, false);
+		ls.reporter.AddComponent<Reporter>();
 		var canvas = new GameObject("Canvas", typeof(RectTransform));
 		var go = new GameObject(nameof(LoadingScreenManager), typeof(RectTransform));
 		go.transform.SetParent(canvas.transform, false);

@@ -401,5 +401,7 @@ public class Jobs
 	{
 		G.NewGame();
 		Assert.True(UnityLogsViewerManager.Instance.reporter.activeSelf);
+		G.Do("click GameManager.ReloadLevel", "wait 1");
+		Assert.Single(Engine.SceneRoots(), g => g.name == nameof(UnityLogsViewerManager));
 	}
 }

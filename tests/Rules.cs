@@ -95,6 +95,20 @@ public class Rules
 		Assert.True(G.Has(G.Die(), "GameOverUI"));
 	}
 
+	// A bunny that drowns in the tutorial comes back on its last platform and hops on from there.
+	[Fact]
+	public void Tutorial_ADrownedBunnyRevivesOnItsLastPlatformAndHopsOn()
+	{
+		G.NewGame(false);
+		G.Do("click HowToPlayUIController.OnOkClick", "wait 2", "hold 0.57", "wait 1.5", "hold 0.62", "wait 1.5", "hold 0.62", "wait 6");
+		var hill = G.World.Landforms[1];
+		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
+		Assert.Contains(G.Player.LastCreditedPlatform, hill.Platforms);
+		G.Hop();
+		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
+		Assert.Equal(new[] { "Cliff", "Hill", "Mountain" }, G.World.Landforms.Select(l => l.GetType().Name));
+	}
+
 	[Theory]
 	[InlineData(null, C.Carrots, 20, 20, 0, 0, 0, true)]
 	[InlineData(null, C.Carrots, 20, 19, 0, 0, 0, false)]
