@@ -287,6 +287,7 @@ public static class UIScene
 		g.disabledVideoAdButton = Go("DisabledVideoAdButton", cp, false);
 		B("GiveUpButton", cp, g.OnGiveUpClick);
 		g.getCarrotsPopup = P(t, "GetCarrotsPopup", E.NotEnoughCarrots).gameObject;
+		B("BackButton", g.getCarrotsPopup.transform, g.OnBackClick);
 		g.firstDeathPopup = P(t, "FirstDeathPopup", E.DontHitTheSlopes).gameObject;
 	}
 
