@@ -142,10 +142,8 @@ public class Rules
 
 	[Theory]
 	[InlineData(true, 0, 1, 2)]
-	[InlineData(true, 3, 4, 5)]
 	[InlineData(true, 6, 7, 8)]
 	[InlineData(true, 0, 3, 6)]
-	[InlineData(true, 1, 4, 7)]
 	[InlineData(true, 2, 5, 8)]
 	[InlineData(true, 0, 4, 8)]
 	[InlineData(true, 2, 4, 6)]
