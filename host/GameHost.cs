@@ -1,3 +1,4 @@
+// Stand-in for the Unity player (host/): loads the scenes and runs the player loop on typed commands.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -8,7 +9,6 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The Unity player's part: loads the scenes and runs the player loop on typed commands.
 public static class GameHost
 {
 	public const float Frame = 1f / 60f;

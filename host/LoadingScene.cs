@@ -1,7 +1,7 @@
+// Stand-in for the Unity player (host/): the loading scene: the publisher settings and the branding title, then the main scene.
 using UnityEngine;
 using UnityEngine.UI;
 
-// The loading scene: the publisher settings and the branding title, then the main scene.
 public static class LoadingScene
 {
 	public static void Build()

@@ -1,3 +1,4 @@
+// Stand-in for the Unity player (host/): the player with its bunnies, BunniesManager, the peak rewards, and the bunny cards of the bunnies screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,6 @@ using Id = BunniesManager.BunnyId;
 using Rarity = ShopBunnyController.BunnyRarity;
 using Cat = ShopBunnyController.Category;
 
-// The player with its bunnies, BunniesManager, the peak rewards, and the bunny cards of the bunnies screen.
 public static partial class MainScene
 {
 	static readonly Dictionary<Id, Bunny> bunnies = new Dictionary<Id, Bunny>();

@@ -1,9 +1,9 @@
+// Stand-in for the Unity player (host/): the world: WorldManager and its prefabs, the pool, the terrain, themes, peak rewards.
 using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The world: WorldManager and its prefabs, the pool, the terrain, themes, peak rewards.
 public static partial class MainScene
 {
 	public const float PlatformWidth = 0.3f;

@@ -1,3 +1,4 @@
+// Stand-in for the Unity player (host/): the start; reads the player's commands from standard input.
 using System;
 using System.IO;
 

@@ -1,4 +1,4 @@
-// The main scene's UI, built in code (a Unity scene file can't be read here): a Canvas with UIManager,
+// Stand-in for the Unity player (host/): the main scene's UI, built in code (a Unity scene file can't be read here): a Canvas with UIManager,
 // every screen it references and the texts, buttons, popups and animation events the UI scripts use.
 using System;
 using System.Globalization;
