@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -55,7 +54,7 @@ public static class GameHost
 					Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
 					Step(1);
 					break;
-				case "click": Click(a[1], a.Skip(2).ToArray()); Step(1); break;
+				case "click": Click(a[1]); Step(1); break;
 				case "screen": return Screen();
 				case "quit": Application.Quit(); break;
 				default: Console.Error.WriteLine("host: unknown command " + a[0]); break;
@@ -65,74 +64,54 @@ public static class GameHost
 		return "";
 	}
 
-	static IEnumerable<Component> All(Type t) =>
-		Engine.SceneRoots().ToList().SelectMany(r => r.GetComponentsInChildren(t, true));
-
-	static Type FindType(string name) =>
-		new[] { typeof(GameManager).Assembly, typeof(Component).Assembly }.SelectMany(x => x.GetTypes())
-			.FirstOrDefault(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && typeof(Component).IsAssignableFrom(t)) ?? throw new Exception("no type " + name);
-
-	static void Click(string target, string[] args)
+	// Taps the button of that name as a finger would: an active, interactable button on a screen that shows,
+	// the one drawn on top where several share the name; `Screen/NAME` picks one under that screen.
+	static void Click(string target)
 	{
-		int dot = target.LastIndexOf('.');
-		var type = FindType(target.Substring(0, dot));
-		string name = target.Substring(dot + 1);
-		var comps = All(type).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).ToList();
-		MethodInfo M() => type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-			.Where(x => x.Name.Equals(name, StringComparison.OrdinalIgnoreCase) && x.GetParameters().Count(p => !p.IsOptional) <= args.Length && x.GetParameters().Length >= args.Length)
-			.OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-		var m = M();
-		var comp = comps.FirstOrDefault() ?? throw new Exception("no " + type.Name + " in the scene");
-		// `click Type.Method ObjectName ...`: the component on that object, when the method doesn't take the name.
-		if (args.Length > 0 && comps.FirstOrDefault(c => c.name == args[0]) is Component own && (m == null || m.GetParameters().Length < args.Length))
-		{
-			comp = own;
-			args = args.Skip(1).ToArray();
-			m = M();
-		}
-		if (m == null) throw new Exception("no method " + target + " for " + args.Length + " arguments");
-		var ps = m.GetParameters();
-		var vals = new object[ps.Length];
-		for (int i = 0; i < ps.Length; i++) vals[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
-		m.Invoke(m.IsStatic ? null : comp, vals);
+		int slash = target.IndexOf('/');
+		string screen = slash < 0 ? null : target.Substring(0, slash), name = target.Substring(slash + 1);
+		var b = Shown().Where(x => x.t != null && (screen == null || x.screen == screen) && x.t.name == name)
+			.Select(x => x.t.GetComponent<Button>()).LastOrDefault(Tappable);
+		if (b == null) Console.Error.WriteLine("host: no button " + target + " to tap");
+		else b.onClick.Invoke();
 	}
 
-	static object Convert(string s, Type t)
-	{
-		t = Nullable.GetUnderlyingType(t) ?? t;
-		if (s == "null" && !t.IsValueType) return null;
-		if (t == typeof(string)) return s;
-		if (t.IsEnum) return Enum.Parse(t, s, true);
-		if (t == typeof(bool)) return bool.Parse(s);
-		if (t.IsPrimitive) return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
-		var named = All(typeof(Transform)).Select(x => x.gameObject).Where(g => g.name == s)
-			.OrderBy(g => g.activeInHierarchy ? 0 : 1).ToList();
-		if (t == typeof(GameObject)) return named.FirstOrDefault() ?? throw new Exception("no object " + s);
-		return named.Select(g => g.GetComponent(t)).FirstOrDefault(c => c != null) ?? throw new Exception("no " + t.Name + " on an object " + s);
-	}
+	static bool Tappable(Button b) => b != null && b.enabled && b.interactable;
 
-	// Each active UI screen (a component implementing IUIController; the loading screen when there is no UI)
-	// and the text of each active Text in it, in hierarchy order.
+	// Each active UI screen (a component implementing IUIController; the loading screen when there is no UI),
+	// the text of each active Text in it and each button that can be tapped there (`<NAME>`), in hierarchy order.
 	public static string Screen()
 	{
 		var sb = new StringBuilder();
-		bool ui = All(typeof(UIManager)).Any();
-		foreach (var r in Engine.SceneRoots().ToList()) Walk(r.transform, null, ui, sb);
+		foreach (var (screen, t) in Shown())
+		{
+			if (t == null) { sb.Append('[').Append(screen).Append("]\n"); continue; }
+			if (Tappable(t.GetComponent<Button>())) sb.Append("  <").Append(t.name).Append(">\n");
+			var text = t.GetComponent<Text>();
+			if (text != null && text.enabled && !string.IsNullOrWhiteSpace(text.text))
+				sb.Append("  ").Append(text.text.Replace("\n", " ").Trim()).Append('\n');
+		}
 		return sb.ToString();
 	}
 
-	static void Walk(Transform t, string section, bool ui, StringBuilder sb)
+	// What shows, in hierarchy order: each screen (with no object) followed by the objects in it.
+	static IEnumerable<(string screen, Transform t)> Shown()
 	{
-		if (!t.gameObject.activeInHierarchy) return;
+		bool ui = Engine.SceneRoots().Any(r => r.GetComponentInChildren<UIManager>(true) != null);
+		return Engine.SceneRoots().ToList().SelectMany(r => Walk(r.transform, null, ui)).ToList();
+	}
+
+	static IEnumerable<(string, Transform)> Walk(Transform t, string screen, bool ui)
+	{
+		if (!t.gameObject.activeInHierarchy) yield break;
 		if (t.GetComponents<MonoBehaviour>().Any(c => c is IUIController || c is TimerUIController || (!ui && c is LoadingScreenManager)))
 		{
 			// a screen whose Hide clip has started is sliding (or has slid) off the screen
-			if (t.GetComponent<Animator>()?.GetBool("Hide") == true) return;
-			sb.Append('[').Append(section = t.name).Append("]\n");
+			if (t.GetComponent<Animator>()?.GetBool("Hide") == true) yield break;
+			yield return (screen = t.name, null);
 		}
-		var text = t.GetComponent<Text>();
-		if (section != null && text != null && text.enabled && !string.IsNullOrWhiteSpace(text.text))
-			sb.Append("  ").Append(text.text.Replace("\n", " ").Trim()).Append('\n');
-		for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), section, ui, sb);
+		if (screen != null) yield return (screen, t);
+		for (int i = 0; i < t.childCount; i++)
+			foreach (var x in Walk(t.GetChild(i), screen, ui)) yield return x;
 	}
 }

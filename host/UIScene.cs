@@ -153,6 +153,7 @@ public static class UIScene
 		B("NoButton", ex, m.HidePopup);
 		m.exitGamePopup = ex.gameObject;
 		m.popups = new[] { tp.transform, hp.transform, m.getCarrotsPopup, m.powerupAlreadyActivatedPopup, gp.transform, ex }.Cast<RectTransform>().ToArray();
+		B("CloseButton", pc, m.HidePopup);
 
 		m.trajectoryBoost = B("TrajectoryBoost", t, () => m.ShowPopup(tp.gameObject), E.Trajectory).gameObject;
 		m.headstartBoost = B("HeadstartBoost", t, () => m.ShowPopup(hp.gameObject), E.HeadStart).gameObject;
@@ -165,13 +166,24 @@ public static class UIScene
 		B("SettingsButton", t, () => um.ShowSettingsUI(true));
 
 		var gift = C<GiftManager>("GiftManager", t);
-		gift.giftButton = gift.gameObject.AddComponent<Button>();
+		gift.giftButton = C<Button>("GiftButton", gift.transform);
 		gift.giftButton.onClick.AddListener(() => m.OnGiftButtonClick(gp.gameObject));
 		gift.readyIcon = A(Go("ReadyIcon", gift.transform));
 		gift.disabledIcon = Go("DisabledIcon", gift.transform);
 		gift.timer = Go("Timer", gift.transform);
 		L(gift.timer.transform, E.ComeBackIn);
 		gift.timerText = T("TimerText", gift.timer.transform);
+
+		var testing = C<TestingParameters>("TestingParameters", t);
+		B("TestingButton", t, testing.ToggleTestingUI);
+		testing.TestingUIPanel = Go("TestingUIPanel", testing.transform, false);
+		foreach (var f in typeof(TestingParameters).GetFields().Where(f => f.FieldType == typeof(InputField)))
+		{
+			var i = C<InputField>(f.Name, testing.TestingUIPanel.transform);
+			T("Label", i.transform, f.Name.Replace("Field", ""));
+			f.SetValue(testing, i);
+		}
+		B("ResetHighscoreButton", testing.TestingUIPanel.transform, () => GameManager.Instance.ResetHighscore());
 		pc.SetAsLastSibling();
 	}
 
@@ -407,14 +419,6 @@ public static class UIScene
 		s.restorePurchasesPopup = P(t, "RestorePurchasesPopup", E.RestoreSuccessful).gameObject;
 		B("OKButton", s.restorePurchasesPopup.transform, s.HidePopup, E.OK);
 		B("BackButton", t, s.OnBackClick);
-		var tp = C<TestingParameters>("TestingParameters", t);
-		tp.TestingUIPanel = Go("TestingUIPanel", tp.transform, false);
-		foreach (var f in typeof(TestingParameters).GetFields().Where(f => f.FieldType == typeof(InputField)))
-		{
-			var i = C<InputField>(f.Name, tp.TestingUIPanel.transform);
-			T("Label", i.transform, f.Name.Replace("Field", ""));
-			f.SetValue(tp, i);
-		}
 
 		var c = S<CreditsUIController>();
 		um.creditsUI = c;

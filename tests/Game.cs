@@ -61,7 +61,7 @@ static class G
 	{
 		UnityEngine.Random.InitState(seed);
 		GameManager.Instance.InitializeWorld();
-		Do("click GameManager.Play false", "wait 1");
+		Do("click PlayButton", "wait 1");
 	}
 
 	// The flat `flats` flats ahead of the last credited one, across into the next landform.

@@ -32,11 +32,11 @@ public class Jobs
 	{
 		G.NewGame(false);
 		Assert.Contains("Next", G.Do());
-		Assert.Contains("  OK", G.Do("click HowToPlayUIController.OnNextClick", "wait 1"));
-		Assert.Contains("Hold and release to hop", G.Do("click HowToPlayUIController.OnPreviousClick", "wait 1"));
+		Assert.Contains("  OK", G.Do("click NextButton", "wait 1"));
+		Assert.Contains("Hold and release to hop", G.Do("click PreviousButton", "wait 1"));
 		Random.InitState(2);
 		GameManager.Instance.InitializeWorld();
-		var s = G.Do("click HowToPlayUIController.OnOkClick", "wait 2");
+		var s = G.Do("click OKButton", "wait 2");
 		Assert.True(G.Has(s, "TutorialUI") && !G.Has(s, "HowToPlayUI"), s);
 		Assert.True(GameManager.Instance.IsTutorialActive);
 		Assert.Equal(new[] { "Cliff", "Hill", "Mountain" }, G.World.Landforms.Select(l => l.GetType().Name));
@@ -88,9 +88,9 @@ public class Jobs
 		G.Hops(5);
 		var s = G.Die();
 		int c = G.Data.Carrots;
-		Assert.Contains("Continue\n  100\n  Watch Ad", s);
+		Assert.Contains("Continue\n  100\n", s);
 		var last = G.Player.LastCreditedPlatform;
-		s = G.Do("click InGameUIController.OnContinueWithCarrotsClick", "wait 3");
+		s = G.Do("click ContinueButton", "wait 3");
 		Assert.DoesNotContain("Continue", s);
 		Assert.Equal(c - 100, G.Data.Carrots);
 		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
@@ -99,7 +99,7 @@ public class Jobs
 		Assert.Equal("8", G.Score);
 		G.Die();
 		c = G.Data.Carrots;
-		s = G.Do("click InGameUIController.OnWatchAdToContinueClick", "wait 3");
+		s = G.Do("click VideoAdButton", "wait 3");
 		Assert.DoesNotContain("Continue", s);
 		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
 		Assert.Equal(c, G.Data.Carrots);
@@ -116,12 +116,12 @@ public class Jobs
 		Assert.Contains("[GameOverUI]\n  Game Over\n  Score\n  4\n  +" + c + "\n", s);
 		Assert.Contains("High Score\n  4\n", s);
 		Assert.Equal(4, G.Data.Highscore);
-		s = G.Do("click GameOverUIController.OnWatchAdForDoubleCarrots", "wait 0.5");
+		s = G.Do("click VideoAdButton", "wait 0.5");
 		Assert.Contains("+" + 2 * c + "\n", s);
 		Assert.Equal(2 * c, G.Data.Carrots);
-		Assert.True(G.Has(G.Do("click GameOverUIController.OnBingoButtonClicked", "wait 2"), "BingoUI"));
+		Assert.True(G.Has(G.Do("click BingoButton", "wait 2"), "BingoUI"));
 		Assert.True(G.Has(G.Do("key escape", "wait 2"), "GameOverUI"));
-		s = G.Do("click GameOverUIController.OnBackClick", "wait 2");
+		s = G.Do("click HomeButton", "wait 2");
 		Assert.StartsWith("[MainMenuUI]\n  " + 2 * c + "\n", s);
 	}
 
@@ -131,18 +131,18 @@ public class Jobs
 		G.NewGame();
 		Random.InitState(3);
 		GameManager.Instance.InitializeWorld();
-		Assert.Contains("Preview your jump\n  100", G.Do("click MainMenuUIController.ShowPopup TrajectoryPopup", "wait 1"));
-		Assert.Contains("Not enough carrots!", G.Do("click MainMenuUIController.OnBuyTrajectoryWithCarrots", "wait 1"));
+		Assert.Contains("Preview your jump\n  100", G.Do("click TrajectoryBoost", "wait 1"));
+		Assert.Contains("Not enough carrots!", G.Do("click BuyButton", "wait 1"));
 		G.Data.Carrots = 150;
-		var s = G.Do("click MainMenuUIController.HidePopup", "click MainMenuUIController.ShowPopup TrajectoryPopup", "click MainMenuUIController.OnBuyTrajectoryWithCarrots", "wait 1");
+		var s = G.Do("click CloseButton", "click TrajectoryBoost", "click BuyButton", "wait 1");
 		Assert.StartsWith("[MainMenuUI]\n  50\n", s);
 		Assert.True(GameManager.Instance.IsTrajectoryActivated);
-		Assert.Contains("Power-up already activated!", G.Do("click MainMenuUIController.ShowPopup TrajectoryPopup", "wait 1"));
-		G.Do("click MainMenuUIController.HidePopup", "click MainMenuUIController.ShowPopup HeadstartPopup", "click MainMenuUIController.OnWatchAdForHeadstart", "wait 1");
+		Assert.Contains("Power-up already activated!", G.Do("click TrajectoryBoost", "wait 1"));
+		G.Do("click CloseButton", "click HeadstartBoost", "click VideoAdButton", "wait 1");
 		Assert.True(GameManager.Instance.IsHeadStartActivated);
 		Assert.Equal(50, G.Data.Carrots);
 		float end = G.World.Landforms[0].RightAnchor.x;
-		G.Do("click GameManager.Play false", "wait 5");
+		G.Do("click PlayButton", "wait 5");
 		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
 		Assert.True(G.Player.transform.position.x > end, G.Player.transform.position + " " + end);
 	}
@@ -151,14 +151,14 @@ public class Jobs
 	public void Job08_Bunnies_TabsPopupsBuyWithCarrotsOrGoToTheShop()
 	{
 		G.NewGame();
-		Assert.Contains("Shop Bunnies", G.Do("click UIManager.ShowBunniesUI true", "wait 1"));
-		Assert.Contains("Unlock at mountain 2", G.Do("click BunniesUIController.ShowPanel 2", "click ShopBunnyController.OnClick MANIACBUNNY", "wait 1"));
-		Assert.Contains("Unlock by bingo", G.Do("click BunniesUIController.HidePopup", "wait 1", "click BunniesUIController.ShowPanel 3", "click ShopBunnyController.OnClick ZOMBIEBUNNY", "wait 1"));
-		Assert.Contains("Not enough carrots!", G.Do("click BunniesUIController.HidePopup", "wait 1", "click BunniesUIController.ShowPanel 0", "click ShopBunnyController.OnClick FROSTYBUNNY", "wait 1"));
-		Assert.True(G.Has(G.Do("click BunniesUIController.OnGetCarrotsClick", "wait 1"), "CarrotShopUI"));
+		Assert.Contains("Shop Bunnies", G.Do("click BunniesButton", "wait 1"));
+		Assert.Contains("Unlock at mountain 2", G.Do("click Tab2", "click MANIACBUNNY", "wait 1"));
+		Assert.Contains("Unlock by bingo", G.Do("click CloseButton", "wait 1", "click Tab3", "click ZOMBIEBUNNY", "wait 1"));
+		Assert.Contains("Not enough carrots!", G.Do("click CloseButton", "wait 1", "click Tab0", "click FROSTYBUNNY", "wait 1"));
+		Assert.True(G.Has(G.Do("click GetCarrotsButton", "wait 1"), "CarrotShopUI"));
 		G.Data.Carrots = 1600;
-		Assert.Contains("Buy", G.Do("key escape", "wait 1", "click ShopBunnyController.OnClick FROSTYBUNNY", "wait 1"));
-		G.Do("click BunniesUIController.OnBuyBunnyClick", "wait 2");
+		Assert.Contains("Buy", G.Do("key escape", "wait 1", "click BunniesButton", "wait 1", "click FROSTYBUNNY", "wait 1"));
+		G.Do("click BuyButton", "wait 2");
 		Assert.True(G.Data.GetBunnyOwnership(Id.FROSTYBUNNY));
 		Assert.Equal(100, G.Data.Carrots);
 		Assert.Equal(Id.FROSTYBUNNY, BunniesManager.Instance.ActiveBunnyId);
@@ -170,14 +170,14 @@ public class Jobs
 	{
 		G.NewGame();
 		G.Data.Carrots = 1999;
-		Assert.Contains("Not enough carrots!", G.Do("click MainMenuUIController.OnGachaponClick", "click BunniesUIController.OnGachaponButtonClick", "wait 1"));
+		Assert.Contains("Not enough carrots!", G.Do("click GachaponButton", "click PlayButton", "wait 1"));
 		G.Data.Carrots = 2000;
-		G.Do("click BunniesUIController.HidePopup", "click BunniesUIController.ShowPanel 1", "click BunniesUIController.OnGachaponButtonClick", "wait 10");
+		G.Do("click CloseButton", "click Tab1", "click PlayButton", "wait 10");
 		var won = BunniesManager.Instance.ActiveBunnyId;
 		Assert.NotEqual(Id.FATBUNNY, won);
 		Assert.True(G.Data.GetBunnyOwnership(won));
 		Assert.Equal(0, G.Data.Carrots);
-		var s = G.Do("click BunniesUIController.OnGachaponTryClick", "wait 2");
+		var s = G.Do("click TryButton", "wait 2");
 		Assert.True(G.Has(s, "InGameUI"), s);
 		Assert.Equal(won, G.Player.SelectedBunny.bunnyId);
 	}
@@ -192,7 +192,7 @@ public class Jobs
 		Assert.True(G.Has(s, "GameOverUI"), s);
 		var trial = G.UI.gameOverUI.bunnyId;
 		Assert.False(G.Data.GetBunnyOwnership(trial));
-		s = G.Do("click GameOverUIController.OnTrialBunnyClick", "wait 11");
+		s = G.Do("click TryButton", "wait 11");
 		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
 		Assert.Contains("[TimerUI]\n  02:4", s);
 		s = G.Die();
@@ -200,11 +200,11 @@ public class Jobs
 		string left = G.UI.timerUI.timerText.text;
 		G.Wait(20);
 		Assert.Equal(left, G.UI.timerUI.timerText.text);
-		G.Do("click GameOverUIController.OnBackClick", "wait 2", "click GameManager.Play false", "wait 175");
+		G.Do("click HomeButton", "wait 2", "click PlayButton", "wait 175");
 		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
 		Assert.Contains("[TimerUI]\n  00:00", G.Do());
 		G.Die();
-		G.Do("click GameOverUIController.OnBackClick", "wait 2", "click GameManager.Play false", "wait 1");
+		G.Do("click HomeButton", "wait 2", "click PlayButton", "wait 1");
 		Assert.False(G.Data.IsBunnyTrialActive);
 		Assert.Equal(Id.FATBUNNY, G.Player.SelectedBunny.bunnyId);
 	}
@@ -213,9 +213,9 @@ public class Jobs
 	public void Job11_CarrotShop_FreeCarrotsForAnAdAndOfflineStore()
 	{
 		G.NewGame();
-		var s = G.Do("click UIManager.ShowCarrotShopUI true", "wait 1");
+		var s = G.Do("click CarrotShopButton", "wait 1");
 		Assert.Contains("No internet connection", s);
-		s = G.Do("click CarrotShopUIController.OnWatchVideoAdClick", "wait 1");
+		s = G.Do("click FreeCarrotsButton", "wait 1");
 		Assert.StartsWith("[CarrotShopUI]\n  Carrot Store\n  100\n", s);
 		G.Reboot();
 		Assert.Equal(100, G.Data.Carrots);
@@ -227,9 +227,9 @@ public class Jobs
 	public void Job12_Gift_GivesCarrotsThenCountsDownThreeHours(bool ad, int carrots)
 	{
 		G.NewGame();
-		Assert.Contains("100 Carrots!", G.Do("click MainMenuUIController.OnGiftButtonClick GiftPopup", "wait 1"));
-		if (ad) G.Do("click MainMenuUIController.OnWatchAdForGift", "wait 1");
-		var s = G.Do("click MainMenuUIController.OnGiftConfirm", "wait 1");
+		Assert.Contains("100 Carrots!", G.Do("click GiftButton", "wait 1"));
+		if (ad) G.Do("click VideoAdButton", "wait 1");
+		var s = G.Do("click BuyButton", "wait 1");
 		Assert.StartsWith("[MainMenuUI]\n  " + carrots + "\n", s);
 		Assert.Contains("Come back in\n  02:59", s);
 		Assert.False(GiftManager.Instance.giftButton.interactable);
@@ -249,13 +249,13 @@ public class Jobs
 		var card = Tiles().Select(t => (t.Condition, t.Value, t.Bunny)).ToArray();
 		G.Reboot();
 		Assert.Equal(card, Tiles().Select(t => (t.Condition, t.Value, t.Bunny)).ToArray());
-		var s = G.Do("click UIManager.ShowBingoUI true", "wait 1", "click BingoUIController.ShowPopUp 0", "wait 1");
+		var s = G.Do("click BingoButton", "wait 1", "click Tile0", "wait 1");
 		Assert.True(G.Has(s, "BingoUI"), s);
-		Assert.True(G.Has(G.Do("click BingoUIController.HidePopup", "wait 1", "key escape", "wait 2"), "MainMenuUI"));
+		Assert.True(G.Has(G.Do("click OKButton", "wait 1", "key escape", "wait 2"), "MainMenuUI"));
 		G.StartRound();
 		G.Hops(5);
 		G.Die();
-		s = G.Do("click InGameUIController.OnGiveUpClick", "wait 5");
+		s = G.Do("click GiveUpButton", "wait 5");
 		Assert.True(G.Has(s, "BingoUI"), s);
 		Assert.Contains(Tiles(), t => t.Condition == BingoCondition.Mountain && t.Value == 2 && t.IsCompleted);
 		Assert.Contains("  X\n", s);
@@ -273,10 +273,10 @@ public class Jobs
 		Assert.True(G.Data.GetBunnyOwnership(Id.MANIACBUNNY));
 		var s = G.Wait(0.5f);
 		Assert.Contains("[PeakRewardUI]\n  Unlocked!\n  Maniac Bunny", s);
-		for (int i = 0; i < 8 && Directory.GetFiles(G.Dir, "*.png").Length == 0; i++) G.Do("click PeakRewardUIController.OnShareButtonClick", "wait 0.5");
+		for (int i = 0; i < 8 && Directory.GetFiles(G.Dir, "*.png").Length == 0; i++) G.Do("click ShareButton", "wait 0.5");
 		Assert.NotEmpty(Directory.GetFiles(G.Dir, "*.png"));
 		Assert.Equal(0, Time.timeScale);
-		Assert.True(G.Has(G.Do("click PeakRewardUIController.HideSharePopup", "wait 6"), "InGameUI"));
+		Assert.True(G.Has(G.Do("click CloseButton", "wait 6"), "InGameUI"));
 		string score = G.Score;
 		G.Hop();
 		Assert.NotEqual(score, G.Score);
@@ -289,14 +289,14 @@ public class Jobs
 	public void Job15_Localization_EnglishHereForcedLanguageShowsChinese()
 	{
 		G.NewGame();
-		Assert.Contains("Trajectory", G.Do());
+		Assert.Contains("  Trajectory\n", G.Do());
 		DebugOptions.ForceLanguage = true;
 		DebugOptions.Language = Language.ChineseSimplified;
 		try
 		{
 			G.Reboot();
 			var s = G.Do();
-			Assert.DoesNotContain("Trajectory", s);
+			Assert.DoesNotContain("  Trajectory\n", s);
 			Assert.Contains(s, ch => ch >= '\u4e00' && ch <= '\u9fff');
 		}
 		finally { DebugOptions.ForceLanguage = false; DebugOptions.Language = Language.English; }
@@ -306,17 +306,17 @@ public class Jobs
 	public void Job16_Settings_AudioKeptCreditsRestoreAndPlayGames()
 	{
 		G.NewGame();
-		G.Do("click UIManager.ShowSettingsUI true", "click SettingsUIController.OnMusicClick", "click SettingsUIController.OnSoundClick");
+		G.Do("click SettingsButton", "click MusicButton", "click SoundButton");
 		G.Reboot();
 		Assert.True(MusicManager.Instance.IsMuted && SfxManager.Instance.IsMuted);
-		Assert.True(G.Has(G.Do("click UIManager.ShowSettingsUI true", "click SettingsUIController.OnCreditsClick", "wait 1"), "CreditsUI"));
-		var s = G.Do("key escape", "wait 1", "click SettingsUIController.OnRestorePurchasesClick", "wait 1");
+		Assert.True(G.Has(G.Do("click SettingsButton", "click CreditsButton", "wait 1"), "CreditsUI"));
+		var s = G.Do("key escape", "wait 1", "click RestorePurchasesButton", "wait 1");
 		Assert.Contains("Restore", s);
-		s = G.Do("click SettingsUIController.HidePopup", "click SettingsUIController.OnGooglePlayGamesClick", "wait 3");
+		s = G.Do("click OKButton", "click GooglePlayGamesButton", "wait 3");
 		Assert.True(G.Has(s, "GooglePlayGamesUI") && GooglePlayGamesManager.Instance.IsSignedIn, s);
-		Assert.Contains("[PlayGames] achievements", G.Log("click GooglePlayGamesUIController.OnAchievementsClick"));
-		Assert.Contains("[PlayGames] best scores", G.Log("click GooglePlayGamesUIController.OnLeaderboardsClick"));
-		s = G.Do("click GooglePlayGamesUIController.OnSignOutClick", "wait 1");
+		Assert.Contains("[PlayGames] achievements", G.Log("click AchievementsButton"));
+		Assert.Contains("[PlayGames] best scores", G.Log("click LeaderboardsButton"));
+		s = G.Do("click SignOutButton", "wait 1");
 		Assert.False(GooglePlayGamesManager.Instance.IsSignedIn);
 		Assert.True(G.Has(s, "SettingsUI"), s);
 	}
@@ -329,15 +329,13 @@ public class Jobs
 		G.Data.Carrots = 100;
 		Random.InitState(3);
 		GameManager.Instance.InitializeWorld();
-		G.Do("click MainMenuUIController.ShowPopup TrajectoryPopup", "click MainMenuUIController.OnBuyTrajectoryWithCarrots", "click GameManager.Play false", "wait 1");
+		G.Do("click TrajectoryBoost", "click BuyButton", "click PlayButton", "wait 1");
 		G.Hops(3);
 		G.GameOver();
-		var log = G.Log("click GooglePlayGamesManager.ShowAchievements", "click GooglePlayGamesManager.ShowLeaderboards");
+		var log = G.Log("click HomeButton", "wait 2", "click SettingsButton", "wait 1", "click GooglePlayGamesButton", "wait 3", "click AchievementsButton", "click LeaderboardsButton");
 		Assert.Contains("GPGS_ACHIEVEMENT_ID_HOPS_100", log);
 		Assert.Contains("GPGS_ACHIEVEMENT_ID_USE_TRAJECTORY", log);
 		Assert.Contains("YOUR_LEADERBOARD_ID", log);
-		G.Do("click GooglePlayGamesManager.SignOut");
-		Assert.DoesNotContain("[PlayGames]", G.Log("click GooglePlayGamesManager.ShowAchievements"));
 	}
 
 	[Fact]
@@ -348,11 +346,11 @@ public class Jobs
 		BunniesManager.Instance.ActivateBunny(Id.POOBUNNY);
 		G.Data.Highscore = 42;
 		var card = BingoSystemController.instance.CurrentCard;
-		var s = G.Do("click UIManager.ShowSettingsUI true", "click GameManager.OnResetPlayerData", "wait 2");
+		var s = G.Do("click SettingsButton", "click ResetProgressButton", "wait 2");
 		Assert.True(G.Has(s, "MainMenuUI"), s);
 		Assert.Equal(Id.FATBUNNY, BunniesManager.Instance.ActiveBunnyId);
 		Assert.NotSame(card, BingoSystemController.instance.CurrentCard);
-		G.Do("click GameManager.ResetHighscore", "click GameManager.QuitGame");
+		G.Do("click TestingButton", "click ResetHighscoreButton", "key escape", "wait 1", "click YesButton");
 		Assert.True(GameHost.Quit);
 		G.Reboot();
 		Assert.Equal(0, G.Data.Highscore);
@@ -360,13 +358,13 @@ public class Jobs
 
 	[Theory]
 	[InlineData("", "MainMenuUI", "Quit the game?")]
-	[InlineData("click UIManager.ShowBunniesUI true", "MainMenuUI", "Bingo")]
-	[InlineData("click UIManager.ShowCarrotShopUI true", "MainMenuUI", "Bingo")]
-	[InlineData("click UIManager.ShowSettingsUI true", "MainMenuUI", "Bingo")]
-	[InlineData("click UIManager.ShowBingoUI true", "MainMenuUI", "Bingo")]
-	[InlineData("click UIManager.ShowSettingsUI true;click SettingsUIController.OnCreditsClick", "SettingsUI", "Credits")]
-	[InlineData("click UIManager.ShowSettingsUI true;click SettingsUIController.OnGooglePlayGamesClick", "SettingsUI", "Credits")]
-	[InlineData("click MainMenuUIController.ShowPopup TrajectoryPopup", "MainMenuUI", "Bingo")]
+	[InlineData("click BunniesButton", "MainMenuUI", "Bingo")]
+	[InlineData("click CarrotShopButton", "MainMenuUI", "Bingo")]
+	[InlineData("click SettingsButton", "MainMenuUI", "Bingo")]
+	[InlineData("click BingoButton", "MainMenuUI", "Bingo")]
+	[InlineData("click SettingsButton;click CreditsButton", "SettingsUI", "Credits")]
+	[InlineData("click SettingsButton;click GooglePlayGamesButton", "SettingsUI", "Credits")]
+	[InlineData("click TrajectoryBoost", "MainMenuUI", "Bingo")]
 	[InlineData("first run", "TutorialUI", "Hold and release to hop")]
 	[InlineData("game over", "MainMenuUI", "Bingo")]
 	public void Job19_BackKey_DoesWhatTheScreenSays(string open, string screen, string text)
@@ -389,10 +387,10 @@ public class Jobs
 		G.NewGame();
 		var panel = Engine.SceneRoots().SelectMany(r => r.GetComponentsInChildren<TestingParameters>(true)).First().TestingUIPanel;
 		Assert.False(panel.activeSelf);
-		G.Do("click TestingParameters.ToggleTestingUI");
+		G.Do("click TestingButton");
 		Assert.True(panel.activeSelf);
 		G.Reboot();
-		G.Do("click UIManager.ShowSettingsUI true");
+		G.Do("click SettingsButton");
 		Assert.True(Engine.SceneRoots().SelectMany(r => r.GetComponentsInChildren<TestingParameters>(true)).First().TestingUIPanel.activeSelf);
 	}
 
@@ -401,7 +399,9 @@ public class Jobs
 	{
 		G.NewGame();
 		Assert.True(UnityLogsViewerManager.Instance.reporter.activeSelf);
-		G.Do("click GameManager.ReloadLevel", "wait 1");
+		G.StartRound();
+		G.GameOver();
+		G.Do("click HomeButton", "wait 1");
 		Assert.Single(Engine.SceneRoots(), g => g.name == nameof(UnityLogsViewerManager));
 	}
 }

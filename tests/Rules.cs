@@ -59,15 +59,15 @@ public class Rules
 		G.Hops(5);
 		Assert.Contains("Continue\n  100\n", G.Die());
 		int c = G.Data.Carrots;
-		G.Do("click InGameUIController.OnContinueWithCarrotsClick", "wait 3");
+		G.Do("click ContinueButton", "wait 3");
 		Assert.Equal(c - 100, G.Data.Carrots);
 		Assert.Contains("Continue\n  200\n", G.Die());
 		c = G.Data.Carrots;
-		G.Do("click InGameUIController.OnWatchAdToContinueClick", "wait 3");
+		G.Do("click VideoAdButton", "wait 3");
 		Assert.Equal(c, G.Data.Carrots);
 		Assert.Contains("Continue\n  400\n", G.Die());
 		c = G.Data.Carrots;
-		Assert.Contains("Not enough carrots!", G.Do("click InGameUIController.OnContinueWithCarrotsClick", "wait 1"));
+		Assert.Contains("Not enough carrots!", G.Do("click ContinueButton", "wait 1"));
 		Assert.Equal(c, G.Data.Carrots);
 	}
 
@@ -100,7 +100,7 @@ public class Rules
 	public void Tutorial_ADrownedBunnyRevivesOnItsLastPlatformAndHopsOn()
 	{
 		G.NewGame(false);
-		G.Do("click HowToPlayUIController.OnOkClick", "wait 2", "hold 0.57", "wait 1.5", "hold 0.62", "wait 1.5", "hold 0.62", "wait 6");
+		G.Do("click NextButton", "wait 1", "click OKButton", "wait 2", "hold 0.57", "wait 1.5", "hold 0.62", "wait 1.5", "hold 0.62", "wait 6");
 		var hill = G.World.Landforms[1];
 		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
 		Assert.Contains(G.Player.LastCreditedPlatform, hill.Platforms);
@@ -175,7 +175,7 @@ public class Rules
 		Assert.True(skin ^ new[] { 30, 100, 300 }.Contains(G.Data.Carrots), "carrots " + G.Data.Carrots);
 		Assert.True((DateTime.Now - G.Data.LastTimeBingoCardWasCompleted).TotalMinutes < 1);
 		Assert.False(bingo.IsBingoAvailable);
-		var s = G.Do("key escape", "wait 2", "click UIManager.ShowBingoUI true", "wait 1");
+		var s = G.Do("key escape", "wait 2", "click BingoButton", "wait 1");
 		Assert.Contains("  23:59:", s);
 	}
 
@@ -187,7 +187,7 @@ public class Rules
 		G.NewGame();
 		G.Data.LastTimeBingoCardWasCompleted = DateTime.Now.AddHours(-hoursAgo);
 		Assert.Equal(countdown == null, BingoSystemController.instance.IsBingoAvailable);
-		var s = G.Do("click UIManager.ShowBingoUI true", "wait 1");
+		var s = G.Do("click BingoButton", "wait 1");
 		if (countdown != null) Assert.Contains("  " + countdown, s);
 		else Assert.DoesNotContain(":", s);
 	}
@@ -246,14 +246,14 @@ public class Rules
 		G.StartRound();
 		G.GameOver();
 		var trial = G.UI.gameOverUI.bunnyId;
-		G.Do("click GameOverUIController.OnTrialBunnyClick", "wait 30.5");
+		G.Do("click TryButton", "wait 30.5");
 		Assert.InRange(G.Data.LastTimeTrialInGame, 30, 32);
 		G.Die();
 		int used = G.Data.LastTimeTrialInGame;
 		G.Wait(30);
 		Assert.Equal(used, G.Data.LastTimeTrialInGame);
 		G.Reboot();
-		var s = G.Do("click GameManager.Play false", "wait 1");
+		var s = G.Do("click PlayButton", "wait 1");
 		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
 		Assert.True(G.Data.IsBunnyTrialActive);
 		Assert.InRange(G.UI.timerUI.timeRemaining.TotalSeconds, 180 - used - 6, 180 - used);
@@ -270,7 +270,7 @@ public class Rules
 		UnityEngine.Random.InitState(7);
 		int owned = BunniesManager.Instance.GetNumOwnedBunnies();
 		G.Data.Carrots = 2000;
-		G.Do("click MainMenuUIController.OnGachaponClick", "click BunniesUIController.OnGachaponButtonClick", "wait 10");
+		G.Do("click GachaponButton", "click PlayButton", "wait 10");
 		Assert.Equal(carrots, G.Data.Carrots);
 		Assert.Equal(owned + (ownAll ? 0 : 1), BunniesManager.Instance.GetNumOwnedBunnies());
 		Assert.True(G.Data.GetBunnyOwnership(BunniesManager.Instance.ActiveBunnyId));
