@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using E = LocalizableElementId;
 using Rar = ShopBunnyController.BunnyRarity;
@@ -269,10 +270,23 @@ public static class UIScene
 		s.carrotIcon = A(Go("CarrotIcon", t));
 		B("FreeCarrotsButton", t, s.OnWatchVideoAdClick, E.WatchAd);
 		s.videoAdDisabledButton = Go("VideoAdDisabledButton", t, false);
-		foreach (var (id, n) in new[] { (E.CarrotPack1Price, "1000"), (E.CarrotPack2Price, "10000"), (E.CarrotPack3Price, "100000") })
-			T("Carrots", B(id.ToString().Replace("Price", ""), t, null, id).transform, n);
+		CarrotPacks(t);
 		s.noInternetPopup = P(t, "NoInternetPopup", E.NoInternetConnection);
 		B("BackButton", t, s.OnBackClick);
+	}
+
+	// The carrot packs: Unity IAP's codeless buttons, with the product ids MonetizationManager knows, answered to GameManager.
+	static void CarrotPacks(Transform p)
+	{
+		foreach (var (id, n) in new[] { (E.CarrotPack1Price, "1000"), (E.CarrotPack2Price, "10000"), (E.CarrotPack3Price, "100000") })
+		{
+			var b = B(id.ToString().Replace("Price", ""), p, null, id);
+			T("Carrots", b.transform, n);
+			var iap = b.gameObject.AddComponent<IAPButton>();
+			iap.productId = PublisherManager.Instance.BundleID + "." + b.name.ToLowerInvariant();
+			iap.onPurchaseComplete.AddListener(x => GameManager.Instance.FullfillPurchase(x));
+			iap.onPurchaseFailed.AddListener((x, why) => GameManager.Instance.HandleFailedPurchase(x, why));
+		}
 	}
 
 	static void InGame()
@@ -299,6 +313,7 @@ public static class UIScene
 		g.disabledVideoAdButton = Go("DisabledVideoAdButton", cp, false);
 		B("GiveUpButton", cp, g.OnGiveUpClick);
 		g.getCarrotsPopup = P(t, "GetCarrotsPopup", E.NotEnoughCarrots).gameObject;
+		CarrotPacks(g.getCarrotsPopup.transform);
 		B("BackButton", g.getCarrotsPopup.transform, g.OnBackClick);
 		g.firstDeathPopup = P(t, "FirstDeathPopup", E.DontHitTheSlopes).gameObject;
 	}

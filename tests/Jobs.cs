@@ -215,6 +215,9 @@ public class Jobs
 		G.NewGame();
 		var s = G.Do("click CarrotShopButton", "wait 1");
 		Assert.Contains("No internet connection", s);
+		var log = G.Log("click CarrotPack1", "click CarrotPack2", "click CarrotPack3", "wait 1");
+		Assert.Equal(3, log.Split("carrotpack").Length - 1);
+		Assert.Equal(0, G.Data.Carrots);
 		s = G.Do("click FreeCarrotsButton", "wait 1");
 		Assert.StartsWith("[CarrotShopUI]\n  Carrot Store\n  100\n", s);
 		G.Reboot();

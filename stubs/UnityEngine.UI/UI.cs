@@ -12,6 +12,26 @@ namespace UnityEngine.Events
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (var a in calls.ToArray()) a(); }
 	}
+
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	// Events with arguments (the IAP button's purchase answers).
+	[System.Serializable]
+	public class UnityEvent<T0>
+	{
+		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> a) { calls.Add(a); }
+		public void Invoke(T0 arg0) { foreach (var a in calls.ToArray()) a(arg0); }
+	}
+
+	[System.Serializable]
+	public class UnityEvent<T0, T1>
+	{
+		List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
+		public void AddListener(UnityAction<T0, T1> a) { calls.Add(a); }
+		public void Invoke(T0 arg0, T1 arg1) { foreach (var a in calls.ToArray()) a(arg0, arg1); }
+	}
 }
 
 namespace UnityEngine.UI
