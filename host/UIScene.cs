@@ -113,6 +113,8 @@ public static class UIScene
 		var tm = C<TimerUIController>("TimerUI", root, false);
 		um.timerUI = tm;
 		tm.trialTimerBox = tm.gameObject;
+		// The box opens the trial bunny's buy popup, from the menu or from a round.
+		tm.gameObject.AddComponent<Button>().onClick.AddListener(um.gameOverUI.OnBuyTrialBunnyClick);
 		var t = tm.transform;
 		tm.timerText = T("TimerText", t);
 		tm.carrotIcon = Go("CarrotIcon", t);
@@ -246,7 +248,8 @@ public static class UIScene
 		var sp = b.shopBunnyPopup = P(pc, "ShopBunnyPopup");
 		b.shopBunnyPopupText = T("Text", sp);
 		b.shopBunnyPopupPrice = T("Price", sp);
-		B("BuyButton", sp, b.OnBuyBunnyClick, E.Buy);
+		// Buying the trial bunny ends its trial; leaving the popup without buying ends a round it was opened from.
+		B("BuyButton", sp, b.OnBuyBunnyClick, E.Buy).onClick.AddListener(b.TrialBunnyPurchaseComplete);
 		b.getCarrotsPopup = P(pc, "GetCarrotsPopup", E.NotEnoughCarrots);
 		B("GetCarrotsButton", b.getCarrotsPopup, b.OnGetCarrotsClick, E.GetCarrots);
 		var mp = b.mountainBunnyPopup = P(pc, "MountainBunnyPopup");
@@ -257,7 +260,7 @@ public static class UIScene
 		b.noInternetPopup = P(pc, "NoInternetPopup", E.NoInternetConnection);
 		b.sharePopup = P(pc, "SharePopup");
 		b.popups = new[] { sp, b.getCarrotsPopup, mp, b.bingoBunnyPopup, b.noInternetPopup, b.sharePopup };
-		B("CloseButton", pc, b.HidePopup);
+		B("CloseButton", pc, b.HidePopup).onClick.AddListener(b.BunnyTrialEnd);
 	}
 
 	static void CarrotShop()

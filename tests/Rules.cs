@@ -260,6 +260,29 @@ public class Rules
 		Assert.Contains("[TimerUI]\n  0" + (180 - used) / 60 + ":", s);
 	}
 
+	[Fact]
+	public void TrialBunny_BoughtFromTheGameOverOfferEndsTheTrial()
+	{
+		G.NewGame();
+		foreach (var id in BunniesManager.Instance.TrialBunnies.Except(MainScene.Roster.Shop)) G.Data.SetBunnyOwnership(id, true);
+		G.Data.RoundsPlayed = 2;
+		G.Data.Carrots = 1500;
+		G.StartRound();
+		G.GameOver();
+		var trial = G.UI.gameOverUI.bunnyId;
+		G.Do("click TryButton", "wait 2");
+		var s = G.Die();
+		Assert.Contains("Buy this bunny?", s);
+		s = G.Do("click BuyButton", "wait 1", "click BunniesUI/BuyButton", "wait 3");
+		Assert.False(G.Data.IsBunnyTrialActive);
+		Assert.True(G.Data.GetBunnyOwnership(trial));
+		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
+		Assert.True(G.Has(s, "InGameUI") && !G.Has(s, "TimerUI"), s);
+		s = G.GameOver();
+		Assert.DoesNotContain("Buy this bunny?", s);
+		Assert.DoesNotContain(BunniesManager.Instance.GetBunny(trial).BunnyName + "?", s);
+	}
+
 	[Theory]
 	[InlineData(false, 0)]
 	[InlineData(true, 1000)]
