@@ -194,7 +194,7 @@ public class Jobs
 		Assert.False(G.Data.GetBunnyOwnership(trial));
 		s = G.Do("click TryButton", "wait 11");
 		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
-		Assert.Contains("[TimerUI]\n  02:4", s);
+		Assert.Contains("[TimerUI]\n  <TimerUI>\n  02:4", s);
 		s = G.Die();
 		Assert.True(G.Has(s, "GameOverUI") && s.Contains("Buy this bunny?") && s.Contains("02:4"), s);
 		string left = G.UI.timerUI.timerText.text;
@@ -202,7 +202,7 @@ public class Jobs
 		Assert.Equal(left, G.UI.timerUI.timerText.text);
 		G.Do("click HomeButton", "wait 2", "click PlayButton", "wait 175");
 		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
-		Assert.Contains("[TimerUI]\n  00:00", G.Do());
+		Assert.Contains("[TimerUI]\n  <TimerUI>\n  00:00", G.Do());
 		G.Die();
 		G.Do("click HomeButton", "wait 2", "click PlayButton", "wait 1");
 		Assert.False(G.Data.IsBunnyTrialActive);

@@ -257,7 +257,7 @@ public class Rules
 		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
 		Assert.True(G.Data.IsBunnyTrialActive);
 		Assert.InRange(G.UI.timerUI.timeRemaining.TotalSeconds, 180 - used - 6, 180 - used);
-		Assert.Contains("[TimerUI]\n  0" + (180 - used) / 60 + ":", s);
+		Assert.Contains("[TimerUI]\n  <TimerUI>\n  0" + (180 - used) / 60 + ":", s);
 	}
 
 	[Fact]
