@@ -368,7 +368,7 @@ public static class UIScene
 
 	static void Bingo()
 	{
-		var g = S<BingoUIController>(Ui + " HidePopup:DisablePopUp:.25 Stamp:OnStampCameIntoContactWithTile:.3 PlayRewardAnimation:OnOldBingoCardHidden:.5 PlayRewardAnimation:OnRewardShown:1.5");
+		var g = S<BingoUIController>(Ui + " HidePopup:DisablePopUp:.25 Stamp:OnStampCameIntoContactWithTile:.3 PlayRewardAnimation:OnOldBingoCardHidden:.5 PlayRewardAnimation:OnRewardShown:1.5 PlayRewardAnimation:OnOldRewardHidden:2 PlayRewardAnimation:OnNewBingoCardShown:2.25");
 		um.bingoUI = g;
 		var t = g.transform;
 		L(t, E.Bingo);

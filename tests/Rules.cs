@@ -171,6 +171,8 @@ public class Rules
 		var won = (typeof(BingoSystemController).GetField("currentCard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bingo) as BingoCard);
 		Assert.False(won.IsCompleted);
 		Assert.All(won.Tiles, t => Assert.False(t.IsCompleted));
+		string Shown(GameObject tile) => new string(tile.GetComponentInChildren<BingoUITileSetter>(true).text.text.Where(char.IsDigit).ToArray());
+		Assert.Equal(won.Tiles.Select(t => t.Condition == C.Buy ? "" : t.Value.ToString()), BingoUIController.instance.tiles.Select(Shown));
 		bool skin = MainScene.Roster.Bingo.Any(G.Data.GetBunnyOwnership);
 		Assert.True(skin ^ new[] { 30, 100, 300 }.Contains(G.Data.Carrots), "carrots " + G.Data.Carrots);
 		Assert.True((DateTime.Now - G.Data.LastTimeBingoCardWasCompleted).TotalMinutes < 1);
