@@ -373,11 +373,13 @@ public class GameManager : MonoBehaviour
 		if (wasMusicMuted)
 		{
 			MusicManager.Instance.UnMuteMusic();
+			wasMusicMuted = false;
 		}
 
 		if (wasSfxMuted)
 		{
 			SfxManager.Instance.UnMuteSfx();
+			wasSfxMuted = false;
 		}
 	}
 

@@ -284,6 +284,7 @@ public class GameOverUIController : MonoBehaviour, IUIController
 		{
 		case MonetizationManager.AdResult.Finished:
 			PlayerDataManager.Instance.Carrots += carrotsCollected;
+			GameManager.Instance.carrotsGainedFromVideoAds += carrotsCollected;
 			carrotsText.text = "+" + (carrotsCollected * 2).ToString();
 
 			// Analytics

@@ -120,7 +120,8 @@ public class Jobs
 		Assert.Contains("+" + 2 * c + "\n", s);
 		Assert.Equal(2 * c, G.Data.Carrots);
 		Assert.True(G.Has(G.Do("click BingoButton", "wait 2"), "BingoUI"));
-		Assert.True(G.Has(G.Do("key escape", "wait 2"), "GameOverUI"));
+		s = G.Do("key escape", "wait 2");
+		Assert.True(G.Has(s, "GameOverUI") && s.Contains("+" + c + "\n"), s);
 		s = G.Do("click HomeButton", "wait 2");
 		Assert.StartsWith("[MainMenuUI]\n  " + 2 * c + "\n", s);
 	}
@@ -309,7 +310,11 @@ public class Jobs
 	public void Job16_Settings_AudioKeptCreditsRestoreAndPlayGames()
 	{
 		G.NewGame();
-		G.Do("click SettingsButton", "click MusicButton", "click SoundButton");
+		G.Do("click CarrotShopButton", "wait 1", "click FreeCarrotsButton", "wait 1", "key escape", "wait 1");
+		G.Do("click SettingsButton", "click MusicButton", "click SoundButton", "key escape", "wait 1");
+		G.StartRound();
+		G.GameOver();
+		Assert.True(MusicManager.Instance.IsMuted && SfxManager.Instance.IsMuted);
 		G.Reboot();
 		Assert.True(MusicManager.Instance.IsMuted && SfxManager.Instance.IsMuted);
 		Assert.True(G.Has(G.Do("click SettingsButton", "click CreditsButton", "wait 1"), "CreditsUI"));
