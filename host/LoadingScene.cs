@@ -12,6 +12,7 @@ public static class LoadingScene
 		ls.reporter = new GameObject("Reporter");
 		ls.reporter.transform.SetParent(ls.transform, false);
 		ls.reporter.AddComponent<Reporter>();
+		ls.reporter.SetActive(false); // the manager starts it in a debug build
 		var canvas = new GameObject("Canvas", typeof(RectTransform));
 		var go = new GameObject(nameof(LoadingScreenManager), typeof(RectTransform));
 		go.transform.SetParent(canvas.transform, false);

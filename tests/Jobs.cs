@@ -319,7 +319,7 @@ public class Jobs
 		Assert.True(MusicManager.Instance.IsMuted && SfxManager.Instance.IsMuted);
 		Assert.True(G.Has(G.Do("click SettingsButton", "click CreditsButton", "wait 1"), "CreditsUI"));
 		var s = G.Do("key escape", "wait 1", "click RestorePurchasesButton", "wait 1");
-		Assert.Contains("Restore", s);
+		Assert.Contains("Purchases restored!", s);
 		s = G.Do("click OKButton", "click GooglePlayGamesButton", "wait 3");
 		Assert.True(G.Has(s, "GooglePlayGamesUI") && GooglePlayGamesManager.Instance.IsSignedIn, s);
 		Assert.Contains("[PlayGames] achievements", G.Log("click AchievementsButton"));
