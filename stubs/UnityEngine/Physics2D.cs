@@ -31,21 +31,17 @@ namespace UnityEngine
 
 	public class Collision2D
 	{
-		public Collider2D collider, otherCollider;
-		public Rigidbody2D rigidbody, otherRigidbody;
-		public Vector2 relativeVelocity;
+		public Collider2D collider;
+		public Rigidbody2D rigidbody;
 		public ContactPoint2D[] contacts;
 		public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-		public Transform transform => gameObject.transform;
 	}
 
 	public struct RaycastHit2D
 	{
-		public Vector2 point, normal;
-		public float distance, fraction;
+		public Vector2 point;
+		public float distance;
 		public Collider2D collider;
-		public Transform transform => collider != null ? collider.transform : null;
-		public static implicit operator bool(RaycastHit2D h) => h.collider != null;
 	}
 
 	public class Collider2D : Behaviour
@@ -141,20 +137,18 @@ namespace UnityEngine
 			foreach (var (a, b, p) in events)
 			{
 				if (a.isTrigger || b.isTrigger) { Send(a, "OnTriggerEnter2D", b); Send(b, "OnTriggerEnter2D", a); continue; }
-				Send(a, "OnCollisionEnter2D", Hit(a, b, p));
-				Send(b, "OnCollisionEnter2D", Hit(b, a, p));
+				Send(a, "OnCollisionEnter2D", Hit(b, p));
+				Send(b, "OnCollisionEnter2D", Hit(a, p));
 			}
 		}
 
 		static void Send(Collider2D to, string m, object arg) { if (to != null) to.gameObject.SendMessage(m, arg, SendMessageOptions.DontRequireReceiver); }
 
-		static Collision2D Hit(Collider2D own, Collider2D other, Vector2 p)
+		static Collision2D Hit(Collider2D other, Vector2 p)
 		{
-			Rigidbody2D ro = own.attachedRigidbody, rt = other.attachedRigidbody;
 			return new Collision2D
 			{
-				collider = other, otherCollider = own, rigidbody = rt, otherRigidbody = ro,
-				relativeVelocity = (rt != null ? rt.velocity : Vector2.zero) - (ro != null ? ro.velocity : Vector2.zero),
+				collider = other, rigidbody = other.attachedRigidbody,
 				contacts = new[] { new ContactPoint2D { point = p } }
 			};
 		}
@@ -230,8 +224,8 @@ namespace UnityEngine
 			{
 				if (!Live(c) || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				var s = c.Shape();
-				if (!Ray(s, origin, dir, out float t, out Vector2 n) || t > distance) continue;
-				hits.Add(new RaycastHit2D { point = origin + dir * t, normal = n, distance = t, fraction = float.IsInfinity(distance) ? 0 : t / distance, collider = c });
+				if (!Ray(s, origin, dir, out float t) || t > distance) continue;
+				hits.Add(new RaycastHit2D { point = origin + dir * t, distance = t, collider = c });
 			}
 			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
 			int k = Math.Min(hits.Count, results.Length);
@@ -239,16 +233,16 @@ namespace UnityEngine
 			return k;
 		}
 
-		static bool Ray(Shape s, Vector2 o, Vector2 d, out float t, out Vector2 n)
+		static bool Ray(Shape s, Vector2 o, Vector2 d, out float t)
 		{
-			t = 0; n = -d;
+			t = 0;
 			if (s.pts == null)
 			{
 				Vector2 m = o - s.c; float b = Vector2.Dot(m, d), c = m.sqrMagnitude - s.r * s.r;
 				if (c <= 0) return true;
 				float disc = b * b - c;
 				if (b > 0 || disc < 0) return false;
-				t = -b - Mathf.Sqrt(disc); n = (o + d * t - s.c).normalized;
+				t = -b - Mathf.Sqrt(disc);
 				return true;
 			}
 			float t0 = 0, t1 = float.PositiveInfinity;
@@ -258,7 +252,7 @@ namespace UnityEngine
 				float num = Vector2.Dot(s.pts[i] - o, en), den = Vector2.Dot(d, en);
 				if (den == 0) { if (num < 0) return false; continue; }
 				float u = num / den;
-				if (den < 0) { if (u > t0) { t0 = u; n = en; } }
+				if (den < 0) { if (u > t0) t0 = u; }
 				else if (u < t1) t1 = u;
 				if (t0 > t1) return false;
 			}

@@ -4,13 +4,12 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public int buildIndex { get; internal set; }
-		public string name { get; internal set; }
 	}
 
 	public static class SceneManager
 	{
 		public static void LoadScene(int sceneBuildIndex) => Engine.pending = sceneBuildIndex;
 		public static void LoadScene(string sceneName) => Engine.pending = Engine.scenes.FindIndex(s => s.name == sceneName);
-		public static Scene GetActiveScene() => new Scene { buildIndex = Engine.current, name = Engine.current < 0 ? "" : Engine.scenes[Engine.current].name };
+		public static Scene GetActiveScene() => new Scene { buildIndex = Engine.current };
 	}
 }
