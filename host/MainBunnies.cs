@@ -53,15 +53,10 @@ public static partial class MainScene
 		g.AddComponent<AudioListener>();
 		var pc = g.AddComponent<PlayerController>();
 		pc.spriteRenderer = Sr(g);
-		pc.ground = LayerMask.GetMask("Ground");
 		pc.splashPrefab = Prefab("Splash");
 		pc.pelletSprite = Spr("Pellet", 0.2f, 0.2f);
 		pc.minSquashTime = 0.3f;
 		pc.maxSquashTime = 1.1f;
-		pc.maxStandingTime = 1f;
-		pc.maxTumblingTime = 1f;
-		pc.minimumVelocity = 0.1f;
-		pc.minimumAngularVelocity = 0.1f;
 		return g;
 	}
 

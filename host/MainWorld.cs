@@ -12,7 +12,6 @@ public static partial class MainScene
 	static void World(CameraController cam)
 	{
 		var w = Obj(nameof(WorldManager)).AddComponent<WorldManager>();
-		w.camera = cam.GetComponent<Camera>();
 
 		var platform = Prefab("Platform", "FlatTerrain");
 		platform.layer = Ground;
@@ -33,7 +32,6 @@ public static partial class MainScene
 		big.GetComponent<CircleCollider2D>().radius = 0.8f;
 		big.AddComponent<Animator>();
 		var bc = big.AddComponent<BigCarrotController>();
-		Set(bc, "value", 5);
 		Set(bc, "bigCarrotSprites", new[] { Sr(Obj("BigCarrotSprite", big.transform), Spr("BigCarrot", 1f, 1.4f)) });
 		Set(bc, "smallCarrotParticleSystem", Particles("SmallCarrots", big.transform, 10));
 		Set(bc, "confettiParticleSystem", Particles("Confetti", big.transform, 0));
@@ -102,7 +100,6 @@ public static partial class MainScene
 		var pool = Obj(nameof(PoolManager)).AddComponent<PoolManager>();
 		var ti = Obj(nameof(TerrainIllustrator)).AddComponent<TerrainIllustrator>();
 		ti.illustrationLayerPrefab = Prefab("IllustrationLayer");
-		ti.material = Asset<Material>("Terrain");
 
 		var wf = Obj("WaterfallSFX");
 		Audio(wf);

@@ -98,7 +98,6 @@ public static class UIScene
 		um = C<UIManager>("UIManager", canvas.transform);
 		var uc = C<UIContainer>("UIContainer", canvas.transform);
 		uc.rectTransform = (RectTransform)uc.transform;
-		um.uiContainer = uc;
 		root = uc.transform;
 		MainMenu();
 		Bunnies();
@@ -164,7 +163,7 @@ public static class UIScene
 		A(m.headstartBoost);
 		m.bunniesIcon = A(B("BunniesButton", t, () => um.ShowBunniesUI(true)).gameObject);
 		m.gachaponIcon = A(B("GachaponButton", t, m.OnGachaponClick, E.Gachapon).gameObject);
-		m.rewardsButton = B("BingoButton", t, () => um.ShowBingoUI(true), E.Bingo).gameObject;
+		B("BingoButton", t, () => um.ShowBingoUI(true), E.Bingo);
 		B("CarrotShopButton", t, () => um.ShowCarrotShopUI(true));
 		B("SettingsButton", t, () => um.ShowSettingsUI(true));
 
@@ -325,8 +324,7 @@ public static class UIScene
 	{
 		var u = S<TutorialUIController>();
 		um.tutorialUI = u;
-		MainScene.Set(u, "tutorialText", L(u.transform, E.HoldAndRelease));
-		u.releaseIndicator = R("ReleaseIndicator", u.transform);
+		L(u.transform, E.HoldAndRelease);
 		u.graphics = new[] { C<Image>("Hand", u.transform) };
 	}
 
@@ -395,7 +393,7 @@ public static class UIScene
 		}
 		var rp = Go("RewardPanel", t, false);
 		MainScene.Set(g, "rewardPanel", rp);
-		g.upperRewardBanner = L(rp.transform, E.CongratsYouGot);
+		L(rp.transform, E.CongratsYouGot);
 		g.rewardImage = C<Image>("RewardImage", rp.transform);
 		g.lowerRewardBanner = T("LowerRewardBanner", rp.transform);
 		var hp = P(t, "HourglassPanel", E.ComeBackIn);
