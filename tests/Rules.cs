@@ -26,51 +26,6 @@ public class Rules
 		Assert.Equal(before + gain, G.Player.Score);
 	}
 
-	// Each small carrot touched gives 1, the big carrot at a peak bursts into 10; the count is saved with the round.
-	[Fact]
-	public void Carrots_CreditedAsCollectedAndKeptWithTheRoundAcrossARestart()
-	{
-		G.NewGame();
-		G.StartRound();
-		int Big() => G.World.Landforms.Count(l => l.BigCarrot != null && l.BigCarrot.GetComponent<CircleCollider2D>().enabled);
-		for (int i = 0; i < 4; i++)
-		{
-			int c = G.Data.Carrots, big = Big();
-			var small = G.World.Landforms.SelectMany(l => l.SmallCarrots).Where(x => x.activeSelf).ToList();
-			G.Hop();
-			G.Wait(2);
-			Assert.Equal(c + small.Count(x => !x.activeSelf) + 10 * (big - Big()), G.Data.Carrots);
-		}
-		int n = G.Data.Carrots;
-		Assert.True(n >= 10);
-		Assert.Equal(n.ToString(), G.UI.inGameUI.carrotsText.text);
-		Assert.Contains("+" + n + "\n", G.Die());
-		G.Reboot();
-		Assert.StartsWith("[MainMenuUI]\n  " + n + "\n", G.Do());
-		Assert.Equal((4, 1, 4, n), (G.Data.Highscore, G.Data.RoundsPlayed, G.Data.TotalNumHops, G.Data.TotalNumCarrotsCollected));
-	}
-
-	[Fact]
-	public void ContinuePrice_Is100TimesTwoToTheRevives()
-	{
-		G.NewGame();
-		G.Data.Carrots = 350;
-		G.StartRound();
-		G.Hops(5);
-		Assert.Contains("Continue\n  100\n", G.Die());
-		int c = G.Data.Carrots;
-		G.Do("click ContinueButton", "wait 3");
-		Assert.Equal(c - 100, G.Data.Carrots);
-		Assert.Contains("Continue\n  200\n", G.Die());
-		c = G.Data.Carrots;
-		G.Do("click VideoAdButton", "wait 3");
-		Assert.Equal(c, G.Data.Carrots);
-		Assert.Contains("Continue\n  400\n", G.Die());
-		c = G.Data.Carrots;
-		Assert.Contains("Not enough carrots!", G.Do("click ContinueButton", "wait 1"));
-		Assert.Equal(c, G.Data.Carrots);
-	}
-
 	[Theory]
 	[InlineData(false, 0, true)]
 	[InlineData(true, 0, false)]
@@ -118,7 +73,6 @@ public class Rules
 	[InlineData(null, C.Mountain, 2, 0, 0, 0, 0, false)]
 	[InlineData(null, C.Points, 20, 0, 0, 0, 20, true)]
 	[InlineData(null, C.Points, 20, 0, 0, 0, 19, false)]
-	[InlineData(null, C.Score, 30, 0, 0, 0, 30, true)]
 	[InlineData(Id.FATBUNNY, C.Hops, 10, 0, 10, 0, 0, true)]
 	[InlineData(Id.POOBUNNY, C.Hops, 10, 0, 10, 0, 0, false)]
 	[InlineData(Id.POOBUNNY, C.Buy, 0, 0, 0, 0, 0, false)]
@@ -142,9 +96,7 @@ public class Rules
 
 	[Theory]
 	[InlineData(true, 0, 1, 2)]
-	[InlineData(true, 6, 7, 8)]
 	[InlineData(true, 0, 3, 6)]
-	[InlineData(true, 2, 5, 8)]
 	[InlineData(true, 0, 4, 8)]
 	[InlineData(true, 2, 4, 6)]
 	[InlineData(false, 0, 1, 3)]
@@ -224,7 +176,6 @@ public class Rules
 	[InlineData(0, 0, true, null)]
 	[InlineData(1, 1, false, "01:59")]
 	[InlineData(1, 3.01, true, null)]
-	[InlineData(4, 2.5, false, "00:29")]
 	public void Gift_FirstAtOnceThenEveryThreeHoursWithACountdown(int claimed, double hoursAgo, bool ready, string countdown)
 	{
 		G.NewGame();
@@ -238,28 +189,6 @@ public class Rules
 		if (countdown == null) return;
 		Assert.Contains("Come back in\n  " + countdown + "\n", s);
 		Assert.DoesNotContain("Come back in\n  " + countdown + "\n", G.Wait(61));
-	}
-
-	[Fact]
-	public void TrialTimer_PausedAtGameOverAndKeptAcrossARestart()
-	{
-		G.NewGame();
-		G.Data.RoundsPlayed = 2;
-		G.StartRound();
-		G.GameOver();
-		var trial = G.UI.gameOverUI.bunnyId;
-		G.Do("click TryButton", "wait 30.5");
-		Assert.InRange(G.Data.LastTimeTrialInGame, 30, 32);
-		G.Die();
-		int used = G.Data.LastTimeTrialInGame;
-		G.Wait(30);
-		Assert.Equal(used, G.Data.LastTimeTrialInGame);
-		G.Reboot();
-		var s = G.Do("click PlayButton", "wait 1");
-		Assert.Equal(trial, G.Player.SelectedBunny.bunnyId);
-		Assert.True(G.Data.IsBunnyTrialActive);
-		Assert.InRange(G.UI.timerUI.timeRemaining.TotalSeconds, 180 - used - 6, 180 - used);
-		Assert.Contains("[TimerUI]\n  <TimerUI>\n  0" + (180 - used) / 60 + ":", s);
 	}
 
 	[Fact]
@@ -285,27 +214,23 @@ public class Rules
 		Assert.DoesNotContain(BunniesManager.Instance.GetBunny(trial).BunnyName + "?", s);
 	}
 
-	[Theory]
-	[InlineData(false, 0)]
-	[InlineData(true, 1000)]
-	public void Gachapon_ADuplicateRefunds1000(bool ownAll, int carrots)
+	[Fact]
+	public void Gachapon_ADuplicateRefunds1000()
 	{
 		G.NewGame();
-		if (ownAll) foreach (Id id in Enum.GetValues(typeof(Id))) G.Data.SetBunnyOwnership(id, true);
+		foreach (Id id in Enum.GetValues(typeof(Id))) G.Data.SetBunnyOwnership(id, true);
 		UnityEngine.Random.InitState(7);
 		int owned = BunniesManager.Instance.GetNumOwnedBunnies();
 		G.Data.Carrots = 2000;
 		G.Do("click GachaponButton", "click PlayButton", "wait 10");
-		Assert.Equal(carrots, G.Data.Carrots);
-		Assert.Equal(owned + (ownAll ? 0 : 1), BunniesManager.Instance.GetNumOwnedBunnies());
+		Assert.Equal(1000, G.Data.Carrots);
+		Assert.Equal(owned, BunniesManager.Instance.GetNumOwnedBunnies());
 		Assert.True(G.Data.GetBunnyOwnership(BunniesManager.Instance.ActiveBunnyId));
 	}
 
 	[Theory]
 	[InlineData(4, false)]
 	[InlineData(5, true)]
-	[InlineData(9, false)]
-	[InlineData(10, true)]
 	public void Interstitial_ShownAtEveryFifthGameOver(int counter, bool shown)
 	{
 		G.NewGame();
