@@ -393,6 +393,9 @@ public static class UIScene
 		}
 		var rp = Go("RewardPanel", t, false);
 		MainScene.Set(g, "rewardPanel", rp);
+		var clip = g.gameObject.AddComponent<RewardClip>();
+		clip.rewardPanel = rp;
+		clip.tilesPanel = tiles;
 		L(rp.transform, E.CongratsYouGot);
 		g.rewardImage = C<Image>("RewardImage", rp.transform);
 		g.lowerRewardBanner = T("LowerRewardBanner", rp.transform);
@@ -461,5 +464,17 @@ public static class UIScene
 		B("PreviousButton", h.imageTwo.transform, h.OnPreviousClick);
 		h.nextButton = (RectTransform)B("NextButton", t, h.OnNextClick, E.Next).transform;
 		h.okButton = (RectTransform)B("OKButton", t, h.OnOkClick, E.OK).transform;
+	}
+}
+
+// The reward clip's keyframes at its OnOldRewardHidden event: the old reward hides and the new card shows.
+public class RewardClip : MonoBehaviour
+{
+	public GameObject rewardPanel, tilesPanel;
+
+	void OnOldRewardHidden()
+	{
+		rewardPanel.SetActive(false);
+		tilesPanel.SetActive(true);
 	}
 }

@@ -115,21 +115,23 @@ public class Rules
 	public void BingoLine_ClaimsItsRewardMakesANewCardAndWaits24Hours()
 	{
 		G.NewGame();
+		// with every bingo bunny owned the reward is carrots
+		foreach (var id in MainScene.Roster.Bingo) G.Data.SetBunnyOwnership(id, true);
 		var bingo = BingoSystemController.instance;
 		typeof(BingoSystemController).GetField("currentCard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bingo, Card(3, 4, 5));
 		Assert.True(bingo.IsBingoAvailable);
 		Assert.True(bingo.CheckForNewMatches(Id.FATBUNNY, 0, 0, 1, 0, 0));
-		G.Wait(8);
+		var s = G.Wait(8);
+		Assert.True(G.Has(s, "BingoUI") && s.Contains("<Tile8>") && s.Contains("<BackButton>") && !s.Contains("Congrats"), s);
 		var won = (typeof(BingoSystemController).GetField("currentCard", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bingo) as BingoCard);
 		Assert.False(won.IsCompleted);
 		Assert.All(won.Tiles, t => Assert.False(t.IsCompleted));
 		string Shown(GameObject tile) => new string(tile.GetComponentInChildren<BingoUITileSetter>(true).text.text.Where(char.IsDigit).ToArray());
 		Assert.Equal(won.Tiles.Select(t => t.Condition == C.Buy ? "" : t.Value.ToString()), BingoUIController.instance.tiles.Select(Shown));
-		bool skin = MainScene.Roster.Bingo.Any(G.Data.GetBunnyOwnership);
-		Assert.True(skin ^ new[] { 30, 100, 300 }.Contains(G.Data.Carrots), "carrots " + G.Data.Carrots);
+		Assert.Contains(G.Data.Carrots, new[] { 30, 100, 300 });
 		Assert.True((DateTime.Now - G.Data.LastTimeBingoCardWasCompleted).TotalMinutes < 1);
 		Assert.False(bingo.IsBingoAvailable);
-		var s = G.Do("key escape", "wait 2", "click BingoButton", "wait 1");
+		s = G.Do("key escape", "wait 2", "click BingoButton", "wait 1");
 		Assert.Contains("  23:59:", s);
 	}
 
