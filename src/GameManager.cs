@@ -321,6 +321,7 @@ public class GameManager : MonoBehaviour
 		watchedAdToContinue = false;
 		carrotsPurchased = 0;
 		carrotsGainedFromVideoAds = 0;
+		carrotsSpentOnContinues = 0;
 
 		PlayerDataManager.RoundsPlayed += 1;
 

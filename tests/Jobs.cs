@@ -84,6 +84,7 @@ public class Jobs
 	{
 		G.NewGame();
 		G.Data.Carrots = 150;
+		G.Data.RoundsPlayed = 2;
 		G.StartRound();
 		G.Hops(5);
 		var s = G.Die();
@@ -103,6 +104,15 @@ public class Jobs
 		Assert.DoesNotContain("Continue", s);
 		Assert.Equal(PlayerController.BunnyState.IDLE, G.Player.State);
 		Assert.Equal(c, G.Data.Carrots);
+		// a round started from the game over (the trial's Try) counts only what it collects, not the earlier round's continues
+		G.Die();
+		G.Do("click GiveUpButton", "wait 3", "click BackButton", "wait 2", "click TryButton", "wait 2");
+		c = G.Data.Carrots;
+		G.Hops(5);
+		G.Die();
+		G.Do("click VideoAdButton", "wait 3");
+		G.Die();
+		Assert.Contains("  +" + (G.Data.Carrots - c) + "\n", G.Do("click GiveUpButton", "wait 3"));
 	}
 
 	[Fact]
