@@ -431,6 +431,9 @@ public static class UIScene
 		var t = s.transform;
 		s.musicOffIcon = Go("MusicOffIcon", B("MusicButton", t, s.OnMusicClick).transform);
 		s.soundOffIcon = Go("SoundOffIcon", B("SoundButton", t, s.OnSoundClick).transform);
+		// the off icons (a mark stands for its image)
+		T("Mark", s.musicOffIcon.transform, "X");
+		T("Mark", s.soundOffIcon.transform, "X");
 		B("CreditsButton", t, s.OnCreditsClick, E.Credits);
 		B("GooglePlayGamesButton", t, s.OnGooglePlayGamesClick);
 		B("RestorePurchasesButton", t, s.OnRestorePurchasesClick, E.RestorePurchases);

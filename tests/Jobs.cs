@@ -327,8 +327,10 @@ public class Jobs
 		Assert.True(MusicManager.Instance.IsMuted && SfxManager.Instance.IsMuted);
 		G.Reboot();
 		Assert.True(MusicManager.Instance.IsMuted && SfxManager.Instance.IsMuted);
-		Assert.True(G.Has(G.Do("click SettingsButton", "click CreditsButton", "wait 1"), "CreditsUI"));
-		var s = G.Do("key escape", "wait 1", "click RestorePurchasesButton", "wait 1");
+		var s = G.Do("click SettingsButton");
+		Assert.Contains("<MusicButton>\n  X\n  <SoundButton>\n  X\n", s);
+		Assert.True(G.Has(G.Do("click CreditsButton", "wait 1"), "CreditsUI"));
+		s = G.Do("key escape", "wait 1", "click RestorePurchasesButton", "wait 1");
 		Assert.Contains("Purchases restored!", s);
 		s = G.Do("click OKButton", "click GooglePlayGamesButton", "wait 3");
 		Assert.True(G.Has(s, "GooglePlayGamesUI") && GooglePlayGamesManager.Instance.IsSignedIn, s);
