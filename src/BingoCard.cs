@@ -238,7 +238,10 @@ public class BingoCard
 
         if (isCompleted)
         {
-            GenerateReward();
+            if (reward == null)
+            {
+                GenerateReward();
+            }
             BingoUIController.instance.SetReward(reward);
         }
 

@@ -210,7 +210,7 @@ public class BunniesManager : MonoBehaviour {
     }
 
     public void ToggleBunny() {
-        BunnyId id = (BunnyId)(((int)ActiveBunnyId + 1) % bunnies.Length);
+        BunnyId id = bunnies[(skinIndices[ActiveBunnyId] + 1) % bunnies.Length].bunnyId;
         ActivateBunny(id);
     }
 

@@ -47,7 +47,7 @@ public class Bunny : MonoBehaviour
     private bool canPropsBeFlipped;
     [SerializeField, Range(0f, 1f)]
     private float nearBackgroundPropFrequency;
-    [Range(0f, 1f)]
+    [SerializeField, Range(0f, 1f)]
     private float farBackgroundPropFrequency;
     /// <summary>
     /// Each outline child SpriteRenderer, keyed by its transform. It is built in Awake and read

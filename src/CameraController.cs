@@ -365,7 +365,7 @@ public class CameraController : MonoBehaviour
 			UpdateZoomLevel (motionState == CameraMotionState.PANNING);
 		}
 		//keep cliff zoom out distance potentially the same for other landforms as well
-		if (WorldManager.Instance.CurrentLandformInPlay is Cliff || WorldManager.Instance.CurrentLandformInPlay is Hill) {
+		if ((WorldManager.Instance.CurrentLandformInPlay is Cliff || WorldManager.Instance.CurrentLandformInPlay is Hill) && motionState != CameraMotionState.HEADSTARTING && motionState != CameraMotionState.REWARDSKINNING) {
 			camera.orthographicSize = 13.75f;
 		}
 		motionStateTime += Time.deltaTime;

@@ -29,6 +29,12 @@ public class GameAudio : MonoBehaviour
 			return;
 		}
 
+		if (isPaused)
+		{
+			UnPause();
+			return;
+		}
+
 		AudioClip clip;
 		if (audioClips.Length > 1)
 		{

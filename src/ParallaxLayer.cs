@@ -43,7 +43,7 @@ public class ParallaxLayer : MonoBehaviour {
 
 			// With a previous right edge of 10 and a half width of 4, the tile's centre goes to x
 			// = 14, so the two tiles touch.
-			newPosition.Set(previousTile.RightEdge + Mathf.Sign((int)tilingDirection) * currentTile.HalfWidth,
+			newPosition.Set(tilingDirection == Direction.LEFT_TO_RIGHT ? previousTile.RightEdge + currentTile.HalfWidth : previousTile.LeftEdge - currentTile.HalfWidth,
 							currentTile.transform.position.y,
 							currentTile.transform.position.z);
 			currentTile.transform.position = newPosition;
@@ -84,7 +84,7 @@ public class ParallaxLayer : MonoBehaviour {
 				}
 				break;
 			case Direction.RIGHT_TO_LEFT:
-				if (CameraController.Instance.transform.position.x + Camera.main.orthographicSize * Camera.main.aspect - cameraEdgeOffset < FirstTile.LeftEdge) {
+				if (CameraController.Instance.transform.position.x + Camera.main.orthographicSize * Camera.main.aspect + cameraEdgeOffset < FirstTile.LeftEdge) {
 					newPosition.Set(LastTile.LeftEdge - FirstTile.HalfWidth + overlap,
 									FirstTile.transform.position.y,
 									FirstTile.transform.position.z);

@@ -1134,7 +1134,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            return -1;
+            return maxSquashTime;
         }
     }
 

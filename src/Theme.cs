@@ -133,6 +133,7 @@ public class Theme {
     }
     
     public void CopyFromTheme(Theme theme) {
+        this.id = theme.id;
         this.name = theme.name;
         this.firstTerrainColor = theme.firstTerrainColor;
         this.secondTerrainColor = theme.secondTerrainColor;

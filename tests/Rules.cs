@@ -109,6 +109,10 @@ public class Rules
 		Assert.Equal(line, card.IsCompleted);
 		if (line) Assert.Equal(met, card.WinningCombination);
 		Assert.Equal(line, card.Reward != null);
+		// a later check keeps the reward the completed card shows
+		var reward = card.Reward;
+		card.CheckForNewMatches(Id.FATBUNNY, 0, 0, 1, 0, 0);
+		Assert.Same(reward, card.Reward);
 	}
 
 	[Fact]
