@@ -26,6 +26,9 @@ public class AnalyticsManager : MonoBehaviour {
 	private void Awake() {
 		if (Instance == null) {
 			Instance = this;
+		} else if (Instance != this) {
+			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 

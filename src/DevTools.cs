@@ -21,6 +21,9 @@ public class DevTools : MonoBehaviour {
 	private void Awake() {
 		if (Instance == null) {
 			Instance = this;
+		} else if (Instance != this) {
+			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 	}

@@ -80,6 +80,11 @@ public class GooglePlayGamesManager : MonoBehaviour
 		{
 			Instance = this;
 		}
+		else if (Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
 
 		DontDestroyOnLoad(this);
 

@@ -64,6 +64,11 @@ public class LanguageManager : MonoBehaviour {
         {
             Instance = this;
         }
+        else if (Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         DontDestroyOnLoad(gameObject);
 
         // Extract the language from the run-time system
@@ -81,6 +86,7 @@ public class LanguageManager : MonoBehaviour {
         {
             AndroidJavaObject languageExtractorObj = new AndroidJavaObject("velvezo.LanguageExtractor");
             rawSystemLanguage = languageExtractorObj.Call<string>("GetSystemLanguage");
+            languageExtractorObj.Dispose();
 
             string[] split = rawSystemLanguage.Split('_');
             string baseLanguage = split[0];

@@ -33,6 +33,7 @@ public class LoadingScreenManager : MonoBehaviour {
     void Awake()
     {
         Application.targetFrameRate = 60;
+        startTime = Time.time;
         screenTime = screenTime > 0 ? screenTime : 3;
         Title_FatBunny.SetActive(PublisherManager.Instance.ActiveBranding != PublisherManager.BrandingOptions.DORSALIO_KAWAIIBUNNY);
         Title_KawaiiBunny.SetActive(PublisherManager.Instance.ActiveBranding == PublisherManager.BrandingOptions.DORSALIO_KAWAIIBUNNY);

@@ -26,6 +26,9 @@ public class LocalizationManager : MonoBehaviour {
         // only instantiate once
         if (Instance == null) {
             Instance = this;
+        } else if (Instance != this) {
+            Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(this.gameObject);
 
@@ -33,6 +36,9 @@ public class LocalizationManager : MonoBehaviour {
     }
 	
     public void NotifyOfLocalizableUIElement(LocalizableUIElement localizableUIElement) {
+        if (numElementsInBuffer == localizableElementBuffer.Length) {
+            System.Array.Resize(ref localizableElementBuffer, numElementsInBuffer * 2);
+        }
         localizableElementBuffer[numElementsInBuffer] = localizableUIElement;
         ++numElementsInBuffer;
     }

@@ -124,6 +124,11 @@ public class MonetizationManager : MonoBehaviour
         {
             Instance = this;
         }
+        else if (Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         DontDestroyOnLoad(gameObject);
         InitializeAds();
     }
@@ -198,10 +203,18 @@ public class MonetizationManager : MonoBehaviour
         switch (PublisherManager.Instance.ActivePublisher)
         {
             case PublisherManager.Publishers.TORNERELOID:
+#if UNITY_IOS
+				id = UNITYADS_TORNERELOID_ID_IOS;
+#else
 				id = UNITYADS_TORNERELOID_ID_ANDROID;
+#endif
                 break;
             case PublisherManager.Publishers.DORSALIO:
+#if UNITY_IOS
+                id = UNITYADS_DORSALIO_ID_IOS;
+#else
                 id = UNITYADS_DORSALIO_ID_ANDROID;
+#endif
                 break;
             default:
                 break;

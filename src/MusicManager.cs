@@ -50,6 +50,9 @@ public class MusicManager : MonoBehaviour {
 		// Configure this script to be singleton.
 		if (Instance == null) {
 			Instance = this;
+		} else if (Instance != this) {
+			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 

@@ -30,6 +30,9 @@ public class PlayerDataManager : MonoBehaviour {
 	private void Awake() {
 		if (Instance == null) {
 			Instance = this;
+		} else if (Instance != this) {
+			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 	}

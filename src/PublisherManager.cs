@@ -35,6 +35,9 @@ public class PublisherManager : MonoBehaviour {
 	private void Awake() {
 		if (Instance == null) {
 			Instance = this;
+		} else if (Instance != this) {
+			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 	}

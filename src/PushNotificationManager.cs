@@ -21,6 +21,9 @@ public class PushNotificationManager : MonoBehaviour {
 	private void Awake() {
 		if (Instance == null) {
 			Instance = this;
+		} else if (Instance != this) {
+			Destroy(gameObject);
+			return;
 		}
 		DontDestroyOnLoad(this);
 	}

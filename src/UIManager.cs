@@ -94,16 +94,20 @@ public class UIManager : MonoBehaviour
         BingoUIController.instance = bingoUI;
         bingoUI.Initialize();
 
-        // Android-only objects are always enabled here and iOS-only objects always disabled, with
-        // no platform check in this method.
+        // Android-only objects are enabled and iOS-only objects disabled, except in an iOS build.
+#if UNITY_IOS
+        bool isIos = true;
+#else
+        bool isIos = false;
+#endif
         foreach(GameObject go in androidOnlyUi)
         {
-            go.SetActive(true);
+            go.SetActive(!isIos);
         }
 
         foreach(GameObject go in iosOnlyUi)
         {
-            go.SetActive(false);
+            go.SetActive(isIos);
         }
 
 
@@ -363,9 +367,9 @@ public class UIManager : MonoBehaviour
         // if is at least as wide
         if (targetRatio <= deviceRatio)
         {
-            playButton.transform.localScale = new Vector2(0.7f, 0.7f);
+            playButton.transform.localScale = new Vector3(0.7f, 0.7f, 1f);
             parentTitleImage.GetComponent<RectTransform>().anchoredPosition = new Vector3(titlePosition.x, titlePosition.y - 60);
-            parentTitleImage.transform.localScale = new Vector2(0.75f, 0.75f);
+            parentTitleImage.transform.localScale = new Vector3(0.75f, 0.75f, 1f);
         }
     }
 

@@ -39,6 +39,11 @@ public class UnityLogsViewerManager : MonoBehaviour
         {
             Instance = this;
         }
+        else if (Instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
 
         // The object survives scene loads in every build, so the reporter's active state is
         // decided only once, here.
