@@ -168,7 +168,8 @@ public class BingoUIController : MonoBehaviour, IUIController
 			SfxManager.Instance.PlaySfx (SfxManager.SfxAudioId.BINGO3,0f);
 			break;
 		default:
-			indexOfBingoRingsAudio = 0;
+			indexOfBingoRingsAudio = 1;
+			SfxManager.Instance.PlaySfx (SfxManager.SfxAudioId.BINGO1,0f);
 			break;
 		}
 

@@ -871,6 +871,7 @@ public class BunniesUIController : MonoBehaviour, IUIController
         else
         {
             PlayerDataManager.Instance.Carrots -= 2000;
+            UpdateCarrotsText();
             gachaponPopup.gameObject.SetActive(false);
             gachapon.PlayGachapon();
             // GachaponTried is only ever set to true, on the first paid spin or finished ad.

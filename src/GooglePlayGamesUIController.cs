@@ -44,10 +44,10 @@ public class GooglePlayGamesUIController : MonoBehaviour, IUIController
 
 	private IEnumerator SignInCoroutine ()
 	{
+		GooglePlayGamesManager.Instance.SignIn(isSilent: false);
+
 		while (UIManager.Instance.ActiveUI.Name == UIManager.Instance.googlePlayGamesUI.Name && !GooglePlayGamesManager.Instance.IsSignedIn)
 		{
-			GooglePlayGamesManager.Instance.SignIn(isSilent: false);
-
 			yield return new WaitForSeconds(2.5f);
 		}
 

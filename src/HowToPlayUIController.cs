@@ -110,6 +110,9 @@ public class HowToPlayUIController : MonoBehaviour, IUIController
         imageTwo.SetActive(false);
 
         animator.SetTrigger("Previous");
+
+        nextButton.gameObject.SetActive(true);
+        okButton.gameObject.SetActive(false);
     }
 
     public void OnOkClick()

@@ -526,7 +526,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 		{
 		case MonetizationManager.AdResult.Finished:
 			PlayerDataManager.Instance.Carrots += 100;
-			AnalyticsManager.Instance.CarrotsEarned(200, "gift with ad");
+			AnalyticsManager.Instance.CarrotsEarned(100, "gift with ad");
 			giftPopup.AnimateGiftBox(true);
 			giftPopup.doubledIndicator.SetTrigger("Show");
 			giftPopup.videoAdButton.SetActive(false);
@@ -570,7 +570,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 	public void OnBuyBundleBunniesWithCarrots()
 	{
 		bool flag = false;
-		if (UIManager.Instance.ActiveUI.Name == UIManager.Instance.howToPlayUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.tutorialUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.inGameUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.settingsUI.Name)
+		if (UIManager.Instance.ActiveUI != null && (UIManager.Instance.ActiveUI.Name == UIManager.Instance.howToPlayUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.tutorialUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.inGameUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.settingsUI.Name))
 		{
 			flag = true;
 		}

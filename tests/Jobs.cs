@@ -36,7 +36,7 @@ public class Jobs
 		Assert.Contains("Hold and release to hop", G.Do("click PreviousButton", "wait 1"));
 		Random.InitState(2);
 		GameManager.Instance.InitializeWorld();
-		var s = G.Do("click OKButton", "wait 2");
+		var s = G.Do("click NextButton", "wait 1", "click OKButton", "wait 2");
 		Assert.True(G.Has(s, "TutorialUI") && !G.Has(s, "HowToPlayUI"), s);
 		Assert.True(GameManager.Instance.IsTutorialActive);
 		Assert.Equal(new[] { "Cliff", "Hill", "Mountain" }, G.World.Landforms.Select(l => l.GetType().Name));
