@@ -363,10 +363,10 @@ public class CameraController : MonoBehaviour
 		//while the bunny is headstarting on landform, camera steps should calculate the zoom levels on their own; these two should be disabled so that they do not interfere.
 		if (motionState != CameraMotionState.HEADSTARTING && motionState != CameraMotionState.REWARDSKINNING) {
 			UpdateZoomLevel (motionState == CameraMotionState.PANNING);
-		}
-		//keep cliff zoom out distance potentially the same for other landforms as well
-		if ((WorldManager.Instance.CurrentLandformInPlay is Cliff || WorldManager.Instance.CurrentLandformInPlay is Hill) && motionState != CameraMotionState.HEADSTARTING && motionState != CameraMotionState.REWARDSKINNING) {
-			camera.orthographicSize = 13.75f;
+			//keep cliff zoom out distance potentially the same for other landforms as well
+			if (WorldManager.Instance.CurrentLandformInPlay is Cliff || WorldManager.Instance.CurrentLandformInPlay is Hill) {
+				camera.orthographicSize = 13.75f;
+			}
 		}
 		motionStateTime += Time.deltaTime;
 	}
