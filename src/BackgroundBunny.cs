@@ -86,9 +86,9 @@ public class BackgroundBunny : MonoBehaviour
         endPos.y += VERTICAL_OFFSET_FROM_JUMP_TARGET;
 
 
-        float p = PlayerController.instance.BASE_JUMP_VELOCITY.y / PlayerController.instance.BASE_JUMP_VELOCITY.x;
+        float launchSlope = PlayerController.instance.BASE_JUMP_VELOCITY.y / PlayerController.instance.BASE_JUMP_VELOCITY.x;
 
-        float t2 = 2 * (endPos.y - p * (endPos.x - startPos.x) - startPos.y);
+        float t2 = 2 * (endPos.y - launchSlope * (endPos.x - startPos.x) - startPos.y);
         t2 /= (PlayerController.instance.GRAVITY.y * GRAVITY_SCALE);
         t2 = Mathf.Sqrt(t2);
 
@@ -96,7 +96,7 @@ public class BackgroundBunny : MonoBehaviour
 
         float vx = (endPos.x - startPos.x)/t2;
 
-        velocity = new Vector3(vx, vx * p, 0);
+        velocity = new Vector3(vx, vx * launchSlope, 0);
         
 
         SetState(BackgroundBunnyState.Jumping);

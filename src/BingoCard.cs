@@ -51,7 +51,7 @@ public class BingoCard
     public BingoCard(BingoDifficulty difficulty)
     {
         this.difficulty = difficulty;
-        this.tiles = new BingoTile[9];
+        this.tiles = new BingoTile[NUM_TILES];
     }
 
     public void Generate()
@@ -73,9 +73,9 @@ public class BingoCard
 
         for (int i = 0; i < tiles.Length; i++)
         {
-            int u1 = UnityEngine.Random.Range(0, conditions.Count);
-            BingoCondition condition = conditions[u1];
-            conditions.RemoveAt(u1);
+            int conditionIndex = UnityEngine.Random.Range(0, conditions.Count);
+            BingoCondition condition = conditions[conditionIndex];
+            conditions.RemoveAt(conditionIndex);
             while (condition != BingoCondition.Buy && conditionValuesTable[condition].Count == 0)
             {
                 condition = GetRandomNonBuyBingoCondition();
@@ -93,9 +93,9 @@ public class BingoCard
                 }
                 else
                 {
-                    int u2 = UnityEngine.Random.Range(0, bunniesLeftToBuy.Count);
-                    bunny = bunniesLeftToBuy[u2];
-                    bunniesLeftToBuy.RemoveAt(u2);
+                    int bunnyIndex = UnityEngine.Random.Range(0, bunniesLeftToBuy.Count);
+                    bunny = bunniesLeftToBuy[bunnyIndex];
+                    bunniesLeftToBuy.RemoveAt(bunnyIndex);
                 }
             }
 
@@ -103,9 +103,9 @@ public class BingoCard
             {
                 if (Random.value <= 0.5f && bunnies.Count > 0)
                 {
-                    int u2 = UnityEngine.Random.Range(0, bunnies.Count);
-                    bunny = bunnies[u2];
-                    bunnies.RemoveAt(u2);
+                    int bunnyIndex = UnityEngine.Random.Range(0, bunnies.Count);
+                    bunny = bunnies[bunnyIndex];
+                    bunnies.RemoveAt(bunnyIndex);
                 }
             }
 
@@ -113,9 +113,9 @@ public class BingoCard
             if (condition != BingoCondition.Buy)
             {
                 List<int> values = conditionValuesTable[condition];
-                int u2 = UnityEngine.Random.Range(0, values.Count);
-                value = values[u2];
-                values.RemoveAt(u2);
+                int valueIndex = UnityEngine.Random.Range(0, values.Count);
+                value = values[valueIndex];
+                values.RemoveAt(valueIndex);
             }
 
             BingoTile tile = new BingoTile(bunny, condition, value);

@@ -234,7 +234,7 @@ public class BingoUIController : MonoBehaviour, IUIController
 		{
 			for (int j = 0; j < tileContentContainersRectTransforms[i].childCount; j++)
 			{
-				Destroy((tileContentContainersRectTransforms[i].GetChild(j).gameObject));
+				Destroy(tileContentContainersRectTransforms[i].GetChild(j).gameObject);
 			}
 		}
 		for (int i = 0; i < stampRings.Length; i++)
@@ -261,9 +261,9 @@ public class BingoUIController : MonoBehaviour, IUIController
             {
 				case BingoCondition.Buy:
                 	GameObject buySkin = Instantiate(BingoBuySkinTile, tileContentContainersRectTransforms[i]);
-					BingoUITileSetter buuySetter = buySkin.GetComponent<BingoUITileSetter>();
-					buuySetter.SetImage(BunniesManager.Instance.GetBunny(tile.Bunny.Value).sprite);
-					buuySetter.SetText(LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.Buy));
+					BingoUITileSetter buySetter = buySkin.GetComponent<BingoUITileSetter>();
+					buySetter.SetImage(BunniesManager.Instance.GetBunny(tile.Bunny.Value).sprite);
+					buySetter.SetText(LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.Buy));
 					break;
                 case BingoCondition.Carrots:
                     if (tile.Bunny.HasValue)
@@ -369,8 +369,8 @@ public class BingoUIController : MonoBehaviour, IUIController
 					}
 
 					string str = LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.CollectCarrotsWith);
-					string[] splits1 = str.Split('_');
-					str = splits1[0] + tile.Value.Value + splits1[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + splits1[2];
+					string[] parts = str.Split('_');
+					str = parts[0] + tile.Value.Value + parts[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + parts[2];
 					return str;
                 }
                 else
@@ -390,8 +390,8 @@ public class BingoUIController : MonoBehaviour, IUIController
 					}
 
 					string str = LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.GetHopsWith);
-					string[] splits1 = str.Split('_');
-					str = splits1[0] + tile.Value.Value + splits1[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + splits1[2];
+					string[] parts = str.Split('_');
+					str = parts[0] + tile.Value.Value + parts[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + parts[2];
 					return str;
                 }
                 else
@@ -411,8 +411,8 @@ public class BingoUIController : MonoBehaviour, IUIController
 					}
 
 					string str = LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.ReachMountainWith);
-					string[] splits1 = str.Split('_');
-					str = splits1[0] + tile.Value.Value + splits1[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + splits1[2];
+					string[] parts = str.Split('_');
+					str = parts[0] + tile.Value.Value + parts[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + parts[2];
 					return str;
                 }
                 else
@@ -432,8 +432,8 @@ public class BingoUIController : MonoBehaviour, IUIController
 					}
 
 					string str = LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.GetPointsWith);
-					string[] splits1 = str.Split('_');
-					str = splits1[0] + tile.Value.Value + splits1[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + splits1[2];
+					string[] parts = str.Split('_');
+					str = parts[0] + tile.Value.Value + parts[1] + BunniesManager.Instance.GetBunny(tile.Bunny.Value).BunnyName + parts[2];
 					return str;
 				}
 				else

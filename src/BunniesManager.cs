@@ -321,22 +321,21 @@ public class BunniesManager : MonoBehaviour {
 
         int rarity = ProbabilityController.ChoiceRandom(UIManager.Instance.bunniesUI.BunnyRarities);
 
-        List<ShopBunnyController> bunnies = allBunnies.FindAll(bunny =>
+        List<ShopBunnyController> rarityBunnies = allBunnies.FindAll(bunny =>
         {
             return bunny.rarity == UIManager.Instance.bunniesUI.BunnyRarities[rarity].ID;
         });
 
         List<BunnyId> bunniesIds = new List<BunnyId>();
-        foreach (ShopBunnyController bunny in bunnies)
+        foreach (ShopBunnyController bunny in rarityBunnies)
         {
             bunniesIds.Add(bunny.bunnyId);
         }
 
-        System.Array randomlyBunnyIds = null;
-        randomlyBunnyIds = bunniesIds.ToArray();
+        System.Array rarityBunnyIds = bunniesIds.ToArray();
 
         List<int> bunniesIndices = new List<int>();
-        for (int i = 0; i < randomlyBunnyIds.Length; i++)
+        for (int i = 0; i < rarityBunnyIds.Length; i++)
         {
             bunniesIndices.Add(i);
         }
@@ -345,7 +344,7 @@ public class BunniesManager : MonoBehaviour {
         {
             int randomIndex =
                 bunniesIndices[Random.Range(0, bunniesIndices.Count)]; //random index from collection of not yet accessed indexes
-            BunnyId randomBunnyId = (BunnyId) randomlyBunnyIds.GetValue(randomIndex);
+            BunnyId randomBunnyId = (BunnyId) rarityBunnyIds.GetValue(randomIndex);
 
             if (GetBunny(randomBunnyId) != null)
             {
@@ -371,14 +370,14 @@ public class BunniesManager : MonoBehaviour {
     }
 
     public int GetNumOwnedBunnies() {
-        int num = 0;
+        int ownedCount = 0;
         var bunnyIds = System.Enum.GetValues(typeof(BunnyId)); 
         for (int i = 0; i < bunnyIds.Length; i++) {
             if (PlayerDataManager.Instance.GetBunnyOwnership((BunnyId)bunnyIds.GetValue(i))) {
-                num++;
+                ownedCount++;
             }
         }
-        return num;
+        return ownedCount;
     }
     
     public void AddTrialBunnyPrice(BunnyId bunnyId)
@@ -399,24 +398,24 @@ public class BunniesManager : MonoBehaviour {
         allBunnies.AddRange(rareBunnies);
         allBunnies.AddRange(commonBunnies);
         
-        ShopBunnyController findBunny 
+        ShopBunnyController shopBunny 
             = allBunnies.Find(bunny =>
             {
                 return bunny.bunnyId == bunnyId;
             });
         
-        switch (findBunny.category)
+        switch (shopBunny.category)
         {
             case ShopBunnyController.Category.SHOP:
 
                 UIManager.Instance.timerUI.premiumPriceText.gameObject.SetActive(false);
                 UIManager.Instance.gameOverUI.premiumPriceText.gameObject.SetActive(false);
                 
-                UIManager.Instance.gameOverUI.carrotPriceText.text = findBunny.carrotPrice.ToString();
+                UIManager.Instance.gameOverUI.carrotPriceText.text = shopBunny.carrotPrice.ToString();
                 UIManager.Instance.gameOverUI.carrotIcon.SetActive(true);
                 UIManager.Instance.gameOverUI.carrotPriceText.gameObject.SetActive(true);
         
-                UIManager.Instance.timerUI.carrotPriceText.text = findBunny.carrotPrice.ToString();
+                UIManager.Instance.timerUI.carrotPriceText.text = shopBunny.carrotPrice.ToString();
                 UIManager.Instance.timerUI.carrotIcon.SetActive(true);
                 UIManager.Instance.timerUI.carrotPriceText.gameObject.SetActive(true);
                 break;
@@ -428,7 +427,7 @@ public class BunniesManager : MonoBehaviour {
                 UIManager.Instance.gameOverUI.carrotIcon.SetActive(false);
                 UIManager.Instance.gameOverUI.carrotPriceText.gameObject.SetActive(false);
                 
-                switch (findBunny.rarity)
+                switch (shopBunny.rarity)
                 {
                     case ShopBunnyController.BunnyRarity.EPIC:
                         UIManager.Instance.gameOverUI.premiumPriceText.text = LocalizationDictionary.Instance.GetLocalizedElement(LocalizableElementId.PremiumEpicBunnyPrice); 
@@ -458,7 +457,7 @@ public class BunniesManager : MonoBehaviour {
                 var iap = MonetizationManager.Instance.IAP;
                 if (iap != null)
                 {
-                    var prod = iap.GetProduct(MonetizationManager.Instance.IapPrefix + ".premiumbunny" + System.Text.RegularExpressions.Regex.Replace(findBunny.category.ToString(), "[^0-9]", string.Empty));
+                    var prod = iap.GetProduct(MonetizationManager.Instance.IapPrefix + ".premiumbunny" + System.Text.RegularExpressions.Regex.Replace(shopBunny.category.ToString(), "[^0-9]", string.Empty));
                     if (prod != null)
                         receivedLocalizedPrice = prod.metadata.localizedPriceString;
                 }

@@ -319,11 +319,11 @@ public abstract class Landform
     {
         if (platform == null) throw new Exception("Can't pass a null platform to GetCornerOfPlatform().");
 
-        Vector3 lossyScale = platform.transform.localScale;
+        Vector3 localScale = platform.transform.localScale;
         Vector3 offset = new Vector3();
-        offset.x = lossyScale.x * DEFAULT_PLATFORM_LENGTH * 0.5f;
+        offset.x = localScale.x * DEFAULT_PLATFORM_LENGTH * 0.5f;
         offset.x *= corner == PlatformCorner.LowerLeft || corner == PlatformCorner.UpperLeft ? -1 : 1;
-        offset.y = lossyScale.y * DEFAULT_PLATFORM_WIDTH * 0.5f;
+        offset.y = localScale.y * DEFAULT_PLATFORM_WIDTH * 0.5f;
         offset.y *= corner == PlatformCorner.LowerLeft || corner == PlatformCorner.LowerRight ? -1 : 1;
         float angleInRads = platform.transform.rotation.eulerAngles.z * Mathf.Deg2Rad;
         offset = MathUtils.RotateVectorIn2D(offset, angleInRads);

@@ -156,93 +156,81 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 		{
 			bunniesIcon.SetTrigger("Animate");
 		}
-		GameObject[] array = noPromoElements;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject element in noPromoElements)
 		{
-			gameObject.SetActive(MonetizationManager.noPromo);
+			element.SetActive(MonetizationManager.noPromo);
 		}
-		array = chineseNewYearElements;
-		foreach (GameObject gameObject2 in array)
+		foreach (GameObject element in chineseNewYearElements)
 		{
-			gameObject2.SetActive(MonetizationManager.isChineseNewYearPromo);
+			element.SetActive(MonetizationManager.isChineseNewYearPromo);
 		}
-		array = easterElements;
-		foreach (GameObject gameObject3 in array)
+		foreach (GameObject element in easterElements)
 		{
-			gameObject3.SetActive(MonetizationManager.isEasterPromo);
+			element.SetActive(MonetizationManager.isEasterPromo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.EASTERBUNNY))
 		{
 			easterPromoButton.SetActive(false);
 		}
-		array = childrensDayElements;
-		foreach (GameObject gameObject4 in array)
+		foreach (GameObject element in childrensDayElements)
 		{
-			gameObject4.SetActive(MonetizationManager.isChildrensDayPromo);
+			element.SetActive(MonetizationManager.isChildrensDayPromo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.BOYBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.GIRLBUNNY))
 		{
 			childrensDayPromoButton.SetActive(false);
 		}
-		array = taotaoElements;
-		foreach (GameObject gameObject5 in array)
+		foreach (GameObject element in taotaoElements)
 		{
-			gameObject5.SetActive(MonetizationManager.isTaotaoPromo);
+			element.SetActive(MonetizationManager.isTaotaoPromo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.STARBEAR) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.COWBOYBEAR))
 		{
 			taotaoPromoButton.SetActive(false);
 		}
-		array = worldCupElements;
-		foreach (GameObject gameObject6 in array)
+		foreach (GameObject element in worldCupElements)
 		{
-			gameObject6.SetActive(MonetizationManager.isWorldCupPromo);
+			element.SetActive(MonetizationManager.isWorldCupPromo);
 		}
-		array = teachersDayElements;
-		foreach (GameObject gameObject7 in array)
+		foreach (GameObject element in teachersDayElements)
 		{
-			gameObject7.SetActive(MonetizationManager.isTeachersDayPromo);
+			element.SetActive(MonetizationManager.isTeachersDayPromo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.TEACHERBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.STUDENTBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.PROFESSORBUNNY))
 		{
 			teachersDayPromoButton.SetActive(false);
 		}
-		array = halloweenElements;
-		foreach (GameObject gameObject8 in array)
+		foreach (GameObject element in halloweenElements)
 		{
-			gameObject8.SetActive(MonetizationManager.isHalloweenPromo);
+			element.SetActive(MonetizationManager.isHalloweenPromo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.ZOMBIEBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.PUMPKINBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.VAMPIREBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.GHOSTBUNNY))
 		{
 			HalloweenPromoButton.SetActive(false);
 		}
-		array = christmasElements;
-		foreach (GameObject gameObject9 in array)
+		foreach (GameObject element in christmasElements)
 		{
-			gameObject9.SetActive(MonetizationManager.isChristmasPromo);
+			element.SetActive(MonetizationManager.isChristmasPromo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.SANTABUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.REINDEERBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.GROUCHBUNNY))
 		{
 			ChristmasPromoButton.SetActive(false);
 		}
-		array = chineseNewYear2019Elements;
-		foreach (GameObject gameObject10 in array)
+		foreach (GameObject element in chineseNewYear2019Elements)
 		{
-			gameObject10.SetActive(MonetizationManager.isChineseNewYear2019Promo);
+			element.SetActive(MonetizationManager.isChineseNewYear2019Promo);
 		}
 		if (PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.GROOMBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.BRIDEBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.FATPIG) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.FAIRYBUNNY) || PlayerDataManager.Instance.GetBunnyOwnership(BunniesManager.BunnyId.MONKBUNNY))
 		{
 			ChineseNewYear2019PromoButton.SetActive(false);
 		}
-		array = fatBunnyTitles;
-		foreach (GameObject gameObject11 in array)
+		foreach (GameObject title in fatBunnyTitles)
 		{
-			gameObject11.SetActive(PublisherManager.Instance.ActiveBranding != PublisherManager.BrandingOptions.DORSALIO_KAWAIIBUNNY);
+			title.SetActive(PublisherManager.Instance.ActiveBranding != PublisherManager.BrandingOptions.DORSALIO_KAWAIIBUNNY);
 		}
-		array = kawaiiBunnyTitles;
-		foreach (GameObject gameObject12 in array)
+		foreach (GameObject title in kawaiiBunnyTitles)
 		{
-			gameObject12.SetActive(PublisherManager.Instance.ActiveBranding == PublisherManager.BrandingOptions.DORSALIO_KAWAIIBUNNY);
+			title.SetActive(PublisherManager.Instance.ActiveBranding == PublisherManager.BrandingOptions.DORSALIO_KAWAIIBUNNY);
 		}
 		ResetTriggers();
 	}
@@ -288,8 +276,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 
 	public void ShowPopup(GameObject popup)
 	{
-		RectTransform[] array = popups;
-		foreach (RectTransform rectTransform in array)
+		foreach (RectTransform rectTransform in popups)
 		{
 			rectTransform.gameObject.SetActive(false);
 		}
@@ -338,7 +325,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 			chineseNewYear2019Popup.Show();
 			break;
 		}
-		if (!(popup == null))
+		if (popup != null)
 		{
 			popup.gameObject.SetActive(true);
 			mainMenuPopups.gameObject.SetActive(true);
@@ -475,8 +462,7 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 	public void DisablePopups()
 	{
 		mainMenuPopups.gameObject.SetActive(false);
-		RectTransform[] array = popups;
-		foreach (RectTransform rectTransform in array)
+		foreach (RectTransform rectTransform in popups)
 		{
 			rectTransform.gameObject.SetActive(false);
 		}
@@ -569,10 +555,10 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 
 	public void OnBuyBundleBunniesWithCarrots()
 	{
-		bool flag = false;
+		bool keepActiveScreen = false;
 		if (UIManager.Instance.ActiveUI != null && (UIManager.Instance.ActiveUI.Name == UIManager.Instance.howToPlayUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.tutorialUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.inGameUI.Name || UIManager.Instance.ActiveUI.Name == UIManager.Instance.settingsUI.Name))
 		{
-			flag = true;
+			keepActiveScreen = true;
 		}
 		if (PlayerDataManager.Instance.Carrots < chineseNewYear2019Popup.chineseNewYear_CarrotPrice)
 		{
@@ -581,22 +567,22 @@ public class MainMenuUIController : MonoBehaviour, IUIController
 			return;
 		}
 		PlayerDataManager.Instance.Carrots -= chineseNewYear2019Popup.chineseNewYear_CarrotPrice;
-		BunniesManager.BunnyId bunnyId = BunniesManager.BunnyId.GROOMBUNNY;
-		BunniesManager.BunnyId bunnyId2 = BunniesManager.BunnyId.BRIDEBUNNY;
-		BunniesManager.BunnyId bunnyId3 = BunniesManager.BunnyId.FATPIG;
-		BunniesManager.BunnyId bunnyId4 = BunniesManager.BunnyId.FAIRYBUNNY;
-		BunniesManager.BunnyId bunnyId5 = BunniesManager.BunnyId.MONKBUNNY;
-		PlayerDataManager.Instance.SetBunnyOwnership(bunnyId, true);
-		PlayerDataManager.Instance.SetBunnyOwnership(bunnyId2, true);
-		PlayerDataManager.Instance.SetBunnyOwnership(bunnyId3, true);
-		PlayerDataManager.Instance.SetBunnyOwnership(bunnyId4, true);
-		PlayerDataManager.Instance.SetBunnyOwnership(bunnyId5, true);
-		PlayerDataManager.Instance.SetBunnyTries(bunnyId, false);
-		PlayerDataManager.Instance.SetBunnyTries(bunnyId2, false);
-		PlayerDataManager.Instance.SetBunnyTries(bunnyId3, false);
-		PlayerDataManager.Instance.SetBunnyTries(bunnyId4, false);
-		PlayerDataManager.Instance.SetBunnyTries(bunnyId5, false);
-		if (UIManager.Instance != null && !flag)
+		BunniesManager.BunnyId groomBunny = BunniesManager.BunnyId.GROOMBUNNY;
+		BunniesManager.BunnyId brideBunny = BunniesManager.BunnyId.BRIDEBUNNY;
+		BunniesManager.BunnyId fatPig = BunniesManager.BunnyId.FATPIG;
+		BunniesManager.BunnyId fairyBunny = BunniesManager.BunnyId.FAIRYBUNNY;
+		BunniesManager.BunnyId monkBunny = BunniesManager.BunnyId.MONKBUNNY;
+		PlayerDataManager.Instance.SetBunnyOwnership(groomBunny, true);
+		PlayerDataManager.Instance.SetBunnyOwnership(brideBunny, true);
+		PlayerDataManager.Instance.SetBunnyOwnership(fatPig, true);
+		PlayerDataManager.Instance.SetBunnyOwnership(fairyBunny, true);
+		PlayerDataManager.Instance.SetBunnyOwnership(monkBunny, true);
+		PlayerDataManager.Instance.SetBunnyTries(groomBunny, false);
+		PlayerDataManager.Instance.SetBunnyTries(brideBunny, false);
+		PlayerDataManager.Instance.SetBunnyTries(fatPig, false);
+		PlayerDataManager.Instance.SetBunnyTries(fairyBunny, false);
+		PlayerDataManager.Instance.SetBunnyTries(monkBunny, false);
+		if (UIManager.Instance != null && !keepActiveScreen)
 		{
 			UIManager.Instance.mainMenuUI.HidePopup();
 			UIManager.Instance.bunniesUI.OnPurchaseCompleted();

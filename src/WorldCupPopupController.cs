@@ -24,20 +24,20 @@ public class WorldCupPopupController : MonoBehaviour
         }
 
         bool availableToPurchase = false;
-        string bundlePrice_android = null;
+        string localizedPrice = null;
 
-        Product item = storeListener.GetProduct(MonetizationManager.Instance.IapPrefix + ".bundle3");
+        Product product = storeListener.GetProduct(MonetizationManager.Instance.IapPrefix + ".bundle3");
         // A missing product leaves availableToPurchase false, so the no-promo button is shown and
         // the price text keeps its previous value.
-        if (item != null)
+        if (product != null)
         {
-            availableToPurchase = item.availableToPurchase;
-            bundlePrice_android = item.metadata.localizedPriceString;
+            availableToPurchase = product.availableToPurchase;
+            localizedPrice = product.metadata.localizedPriceString;
         }
 
         if (availableToPurchase)
         {
-            bundlePrice_Android.text = bundlePrice_android;
+            bundlePrice_Android.text = localizedPrice;
             buyNowButton_Promo_Android.SetActive(true);
             buyNowButton_NoPromo_Android.SetActive(false);
         }
