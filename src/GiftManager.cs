@@ -78,11 +78,10 @@ public class GiftManager : MonoBehaviour
 	private IEnumerator GiftReadyCountdown_Coroutine (int timeUntilReady)
 	{
 		TimeSpan timeRemaining = new TimeSpan(0, 0, timeUntilReady);
-		TimeSpan minusOneSecond = new TimeSpan(0, 0, -1);
 
 		while (timeRemaining.TotalSeconds > 0)
 		{
-			timeRemaining = timeRemaining.Add(minusOneSecond);
+			timeRemaining = timeRemaining.Add(Constants.MINUS_ONE_SECOND);
 
 			timerText.text = timeRemaining.Hours.ToString("d2") + ":" + timeRemaining.Minutes.ToString("d2");
 

@@ -347,13 +347,13 @@ public class Mountain : Landform {
 
     private void GenerateHead() {
         if (isFirstMountain && !GameManager.Instance.IsTutorialActive) {
-            GeneratePlatform(20f, 90f, leftAnchor, PlatformCorner.UpperRight);
-            GameObject bunnyStartingPlatform = GeneratePlatform(30, 0f, leftAnchor, Landform.PlatformCorner.UpperLeft);
+            GeneratePlatform(WALL_LENGTH, WALL_ANGLE, leftAnchor, PlatformCorner.UpperRight);
+            GameObject bunnyStartingPlatform = GeneratePlatform(BUNNY_STARTING_PLATFORM_LENGTH, 0f, leftAnchor, Landform.PlatformCorner.UpperLeft);
             DecorateBunnyStartingPlatform(bunnyStartingPlatform);
             GeneratePlatform(4.25f, 0f, Landform.GetCornerOfPlatform(LastGeneratedPlatform, Landform.PlatformCorner.UpperRight), Landform.PlatformCorner.UpperLeft);
         }
         else {
-            GeneratePlatform(20f, 90f, leftAnchor, PlatformCorner.UpperRight);
+            GeneratePlatform(WALL_LENGTH, WALL_ANGLE, leftAnchor, PlatformCorner.UpperRight);
             GeneratePlatform(GetRandomWaterfallPlatformLength(), 0f, Landform.GetCornerOfPlatform(LastGeneratedPlatform, Landform.PlatformCorner.UpperRight), Landform.PlatformCorner.UpperLeft);
         }
         platforms[0].tag = "Untagged";
@@ -478,7 +478,7 @@ public class Mountain : Landform {
 
     private void GenerateTail() {
         GeneratePlatform(GetRandomWaterfallPlatformLength(), 0f, Landform.GetCornerOfPlatform(LastGeneratedPlatform, Landform.PlatformCorner.UpperRight), Landform.PlatformCorner.UpperLeft);
-        GeneratePlatform(20f, -90f, Landform.GetCornerOfPlatform(LastGeneratedPlatform, Landform.PlatformCorner.UpperRight), Landform.PlatformCorner.UpperLeft);
+        GeneratePlatform(WALL_LENGTH, -WALL_ANGLE, Landform.GetCornerOfPlatform(LastGeneratedPlatform, Landform.PlatformCorner.UpperRight), Landform.PlatformCorner.UpperLeft);
         LastGeneratedPlatform.tag = "Untagged";
     }
 
@@ -562,7 +562,7 @@ public class Mountain : Landform {
         while (currentX < stopX - decorationPadding) {
             // The triple random is to cut down on total grass
             if (UnityEngine.Random.Range(0f, 1f) <= .5f) {
-                if (UnityEngine.Random.Range(0f, 1f) <= DECORATION_OFFSET_FROM_EDGES && currentX + Landform.BUSH_WIDTH + decorationPadding < stopX) {
+                if (UnityEngine.Random.Range(0f, 1f) <= .2f && currentX + Landform.BUSH_WIDTH + decorationPadding < stopX) {
                     GameObject bush = PoolManager.Instance.GetPoolableObject(PoolableObjectId.Bush);
                     bushes.Add(bush);
                     Vector3 position = new Vector3(currentX + (Landform.BUSH_WIDTH / 2f), upperLeftCorner.y + (Landform.BUSH_HEIGHT / 2f) + BUSH_Y_OFFSET, WorldManager.Instance.terrainContainer.transform.position.z);
@@ -838,7 +838,7 @@ public class Mountain : Landform {
                 case 7:
                     return 3f + 0.5f * Mathf.Pow(UnityEngine.Random.value, 1f);
                 case 8:
-                    return PEAK_SLOPE_LENGTH + 0.45000005f * Mathf.Pow(UnityEngine.Random.value, 1.2f);
+                    return 2.75f + 0.45000005f * Mathf.Pow(UnityEngine.Random.value, 1.2f);
                 default:
                     return UnityEngine.Random.Range(3.4f, 5f);
             }
@@ -874,7 +874,7 @@ public class Mountain : Landform {
         float lastXSinceYielded = 0f;
         float startX = GetCornerOfPlatform(platforms[0], PlatformCorner.UpperLeft).x + PEAK_DIRT_PATCH_MARGIN;
         float endX = GetCornerOfPlatform(PeakPlatform, PlatformCorner.UpperLeft).x - PEAK_DIRT_PATCH_MARGIN;
-        float rayY = GetCornerOfPlatform(PeakPlatform, PlatformCorner.UpperRight).y + MIN_DIRT_PATCH_OFFSET;
+        float rayY = GetCornerOfPlatform(PeakPlatform, PlatformCorner.UpperRight).y + 2f;
         float dirtPatchDepth = 1.4000001f;
         dirtPatchDepth += UnityEngine.Random.Range(0f, .1f);
 

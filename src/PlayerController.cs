@@ -413,7 +413,7 @@ public class PlayerController : MonoBehaviour
     {
         if (fullTrajectory)
         {
-            trajectoryRenderer.LineOfSight = SLIDE_BACK_SPEED;
+            trajectoryRenderer.LineOfSight = 30f;
         }
         else
         {
