@@ -124,7 +124,7 @@ public class TerrainIllustrator : MonoBehaviour {
             } 
 
             for (int j = 0; j < this.layers.Length; j++) {
-                float layerSpacingFactor = ((object)landform is Mountain) && Mathf.Abs(ordinates[i] - peakOrdinate) <= 0.01f ? 0.25f : 1;
+                float layerSpacingFactor = landform is Mountain && Mathf.Abs(ordinates[i] - peakOrdinate) <= 0.01f ? 0.25f : 1;
                 float abscissa = P1.x + Mathf.Tan(terrainNormalAngle * layerSpacingFactor) * this.layers[j].depth;
                 float ordinate = P1.y - this.layers[j].depth;
                 this.terrainVerts[i][j] = new Vector2(abscissa, ordinate);
@@ -157,7 +157,7 @@ public class TerrainIllustrator : MonoBehaviour {
     }
         
     IEnumerator GenerateMeshes_Coroutine(Layer layer, int numPoints, bool illustrateImmediately, Landform landform) {
-        bool forceDeepDepth = layer.layerIndex == this.layers.Length - 1 || (object)landform is Hill;
+        bool forceDeepDepth = layer.layerIndex == this.layers.Length - 1 || landform is Hill;
         int numVertsProcessedSinceLastYielded = 0;
         List<Vector3> verts = new List<Vector3>();
         List<int> tris = new List<int>();
