@@ -252,10 +252,9 @@ public class BingoSystemController : MonoBehaviour
     public Bunny GetRandomLockedBingoBunny()
     {
         List<Bunny> lockedBunnies = new List<Bunny>();
-        var bunnies = bingoBunnies;
-        foreach (Bunny b in bunnies)
+        foreach (Bunny bunny in bingoBunnies)
         {
-            if (!b.IsOwned) lockedBunnies.Add(b);
+            if (!bunny.IsOwned) lockedBunnies.Add(bunny);
         }
 
         if (lockedBunnies.Count == 0) return null;

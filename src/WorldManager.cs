@@ -549,9 +549,9 @@ public class WorldManager : MonoBehaviour
 
     public void ActivateHeadStart()
     {
-        var h = Mathf.FloorToInt(PlayerDataManager.Instance.Checkpoint / 2f);
+        var checkpointMountainIndex = Mathf.FloorToInt(PlayerDataManager.Instance.Checkpoint / 2f);
         if (!IsHeadStartActivated) {
-            multiplierOffset = (h) - 1;
+            multiplierOffset = checkpointMountainIndex - 1;
             GenerateMountain(false, multiplierOffset + 1);
             CurrentMountainInPlay.PlantSpring();
 
